@@ -1,0 +1,26 @@
+/*
+ * Loads an add-in library from a file path, creates the named type through its parameterless
+ * constructor, and calls Initialize on it before returning it as an IPlugin.
+ */
+using System;
+using System.Reflection;
+
+namespace DrawingBoard
+{
+    public class PluginServices
+    {
+        public PluginServices()
+        {
+        }
+
+        public static IPlugin GetPlugin(string fileName, string objectName)
+        {
+            Assembly assembly = Assembly.LoadFrom(fileName);
+
+            IPlugin ob = (IPlugin)Activator.CreateInstance(assembly.GetType(objectName));
+            ob.Initialize();
+            assembly = null;
+            return ob;
+        }
+    }
+}
