@@ -89,7 +89,7 @@ namespace DrawingBoard
                 {
                     TextReader tw = new StreamReader(fileName);
                     XmlSerializer xs = new XmlSerializer(typeof(TerrainPropertiesList));
-                    _defaultProperties = (TerrainPropertiesList)xs.Deserialize(tw);
+                    _defaultProperties = LinkImages((TerrainPropertiesList)xs.Deserialize(tw));
                     tw.Close();
                 }
                 catch
@@ -206,8 +206,26 @@ namespace DrawingBoard
             fileName = Path.Combine(Path.Combine(General.ApplicationPath, "templates"), fileName + ".xml");
             using (TextReader tr = new StreamReader(fileName))
             {
-                return (TerrainPropertiesList)xs.Deserialize(tr);
+                return LinkImages((TerrainPropertiesList)xs.Deserialize(tr));
             }
+        }
+
+        /// <summary>
+        /// Points the fill images and pen textures of a template's entries at its Images by the ids
+        /// read from the file.
+        /// </summary>
+        private static TerrainPropertiesList LinkImages(TerrainPropertiesList template)
+        {
+            foreach (TerrainProperties tp in template.TerrainObjects)
+            {
+                if (!string.IsNullOrEmpty(tp._imageId))
+                    tp.FillImageItem = template.Images.GetImageItem(new Guid(tp._imageId));
+                if (tp.Pens != null)
+                    foreach (TerrainPenDefault pen in tp.Pens)
+                        if (!string.IsNullOrEmpty(pen._imageId))
+                            pen.PenTexture = template.Images.GetImageItem(new Guid(pen._imageId));
+            }
+            return template;
         }
 
         public static TerrainPropertiesList DefaultProperties
@@ -239,7 +257,7 @@ namespace DrawingBoard
         public static void SaveDefaultProperties()
         {
             XmlSerializer ser = new XmlSerializer(typeof(TerrainPropertiesList));
-            TextWriter textWriter = new StreamWriter(Path.Combine(ApplicationPath, "Templates" + Path.DirectorySeparatorChar + "defaultTerraintest1.xml"));
+            TextWriter textWriter = new StreamWriter(Path.Combine(ApplicationPath, "templates" + Path.DirectorySeparatorChar + "defaultTerraintest1.xml"));
 
             TerrainProperties p1 = new TerrainProperties();
             SymbolProperties symbol = new SymbolProperties();
@@ -257,7 +275,7 @@ namespace DrawingBoard
         public static void SaveTemplate(TerrainPropertiesList template, string templateName)
         {
             XmlSerializer ser = new XmlSerializer(typeof(TerrainPropertiesList));
-            TextWriter textWriter = new StreamWriter(Path.Combine(ApplicationPath, "Templates" + Path.DirectorySeparatorChar + templateName + ".xml"));
+            TextWriter textWriter = new StreamWriter(Path.Combine(ApplicationPath, "templates" + Path.DirectorySeparatorChar + templateName + ".xml"));
 
             ser.Serialize(textWriter, template);
             textWriter.Close();

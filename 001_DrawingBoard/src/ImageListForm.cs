@@ -13,7 +13,7 @@ namespace DrawingBoard
         private bool _selectedItemIsToolboxOnly;
         public IWindowsFormsEditorService _wfes;
         private ListView lvImages;
-        private ImageList uxImages;
+        private System.Windows.Forms.ImageList uxImages;
         private Button cmdAdd;
         private Button cmdEdit;
         private Button cmdDelete;

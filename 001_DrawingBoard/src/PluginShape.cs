@@ -27,7 +27,21 @@ namespace DrawingBoard
             rot = true;
             // The name must hold a library path and a type name joined by '¬'; with no '¬' the
             // array has one element and parts[1] throws.
+            PluginName = pluginName;
             var parts = pluginName.Split('¬');
+            instance = PluginServices.GetPlugin(parts[0], parts[1]);
+            instance.Host = this;
+        }
+
+        /// <summary>
+        /// The library path and type name that the instance is made from again after loading.
+        /// </summary>
+        public string PluginName { get; set; }
+
+        public override void AfterLoad()
+        {
+            base.AfterLoad();
+            var parts = PluginName.Split('¬');
             instance = PluginServices.GetPlugin(parts[0], parts[1]);
             instance.Host = this;
         }

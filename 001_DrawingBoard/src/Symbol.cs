@@ -85,6 +85,7 @@ namespace DrawingBoard
             set
             {
                 _repeats = value;
+                if (singleX1 == 0) return;  // read from a file before it is sized: AfterLoad sizes it
                 X1 = (singleX1 - X) * Math.Max(_repeats, 1) + X;
                 this.startX1 = X1;
             }

@@ -107,7 +107,7 @@ namespace DrawingBoard
         public byte[] PictureByteArray { 
             get { return null; } 
             set { 
-                System.Drawing.Image image; 
+                Bitmap image; 
                 if (value != null) image = new Bitmap(new MemoryStream(value)); 
                 else image = null;
                 PenTexture = new ImageItem(image, "Not Named", Guid.NewGuid()); 
@@ -322,7 +322,7 @@ namespace DrawingBoard
             get { return null; }
             set
             {
-                System.Drawing.Image image;
+                Bitmap image;
                 if (value != null) image = new Bitmap(new MemoryStream(value));
                 else image = null;
                 PenImage = new ImageItem(image, "Not Named", Guid.NewGuid());

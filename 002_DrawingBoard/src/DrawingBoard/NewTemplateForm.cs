@@ -39,6 +39,15 @@ namespace DrawingBoard
 
         private void NewTemplateForm_Load(object sender, EventArgs e)
         {
+            GetTemplates();
+        }
+
+        /// <summary>
+        /// The template that the new one is copied from, or (None).
+        /// </summary>
+        public string CopyFrom
+        {
+            get { return uxTemplates.SelectedItem == null ? "(None)" : uxTemplates.SelectedItem.ToString(); }
         }
 
         private void NewTemplateForm_FormClosing(object sender, FormClosingEventArgs e)

@@ -1,0 +1,126 @@
+using System.Drawing;
+using DrawingBoard;
+using Xunit;
+
+namespace Mappingboard.Tests
+{
+    public class DrawingTests
+    {
+        [Fact]
+        public void RoadPensLieOverEachOtherPassByPass()
+        {
+            Shapes s = Maps.New();
+            Maps.Feature(s, "Road", 100, 100, 500, 100);
+            Maps.Feature(s, "Road", 300, 20, 300, 180);
+            Bitmap whole = Maps.Draw(s), passes = Maps.Draw(s, 1);
+            Assert.True(Maps.Same(Color.Khaki, whole.GetPixel(200, 100)));
+            Assert.True(Maps.Same(Color.DimGray, whole.GetPixel(200, 105)));
+            // the second road's outer pen covers the first road's inner pen when drawn whole
+            Assert.True(Maps.Same(Color.DimGray, whole.GetPixel(305, 100)));
+            Assert.True(Maps.Same(Color.Khaki, passes.GetPixel(305, 100)));
+            Assert.True(Maps.Same(Color.DimGray, passes.GetPixel(200, 105)));
+        }
+
+        [Fact]
+        public void RiverIsACurvedLine()
+        {
+            Shapes s = Maps.New();
+            LinearTerrain river = (LinearTerrain)Maps.Feature(s, "River", 100, 200, 300, 100, 500, 200);
+            Assert.True(river.Curved);
+            Bitmap whole = Maps.Draw(s), passes = Maps.Draw(s, 1);
+            // a curve through the three points bends above the straight lines between them
+            Assert.True(Maps.Same(Color.RoyalBlue, whole.GetPixel(300, 100)));
+            Assert.False(Maps.Same(Color.RoyalBlue, whole.GetPixel(200, 150)));
+            Assert.True(Maps.Same(Color.RoyalBlue, passes.GetPixel(300, 100)));
+        }
+
+        [Fact]
+        public void WoodIsFilledWithItsColourAndBordered()
+        {
+            Shapes s = Maps.New();
+            Maps.Feature(s, "Wood", 100, 100, 300, 100, 300, 300, 100, 300);
+            foreach (Bitmap b in new[] { Maps.Draw(s), Maps.Draw(s, 1) })
+            {
+                Assert.True(Maps.Same(Color.ForestGreen, b.GetPixel(200, 200)));
+                Assert.True(Maps.Same(s.BackColor, b.GetPixel(400, 200)));
+            }
+        }
+
+        [Fact]
+        public void FieldIsFilledWithTheTemplateImage()
+        {
+            Shapes s = Maps.New();
+            AreaTerrain field = (AreaTerrain)Maps.Feature(s, "Field", 100, 100, 300, 100, 300, 300, 100, 300);
+            Assert.NotNull(field.FillImage);
+            Assert.NotNull(General.Images.GetImageItem(field.FillImage.Id));
+            foreach (Bitmap b in new[] { Maps.Draw(s), Maps.Draw(s, 1) })
+            {
+                Assert.True(Maps.Same(Color.FromArgb(230, 200, 60), b.GetPixel(200, 200)));
+                Assert.True(Maps.Same(Color.FromArgb(150, 110, 30), b.GetPixel(200, 202)));
+            }
+        }
+
+        [Fact]
+        public void MarshIsHatchedInItsBorderColourOverItsFill()
+        {
+            Shapes s = Maps.New();
+            Maps.Feature(s, "Marsh", 100, 100, 300, 100, 300, 300, 100, 300);
+            foreach (Bitmap b in new[] { Maps.Draw(s), Maps.Draw(s, 1) })
+            {
+                int olive = 0, green = 0;
+                for (int x = 180; x < 220; x++)
+                    for (int y = 180; y < 220; y++)
+                    {
+                        if (Maps.Near(Color.Olive, b.GetPixel(x, y))) olive++;
+                        if (Maps.Same(Color.PaleGreen, b.GetPixel(x, y))) green++;
+                    }
+                Assert.True(olive > 100 && green > 100, olive + " " + green);
+            }
+        }
+
+        [Fact]
+        public void MilitarySymbolIsDrawnInItsFrameOnThePassOfTheFill()
+        {
+            Shapes s = Maps.New();
+            MilitarySymbol m = new MilitarySymbol(100, 100, 200, 160) { Selected = false };
+            s.Layers[0].list.Add(m);
+            foreach (Bitmap b in new[] { Maps.Draw(s), Maps.Draw(s, 1) })
+            {
+                Assert.True(Maps.Same(Color.Black, b.GetPixel(100, 130)));
+                Assert.True(Maps.Same(Color.Black, b.GetPixel(150, 160)));
+                Assert.True(Maps.Same(s.BackColor, b.GetPixel(250, 130)));
+            }
+        }
+
+        [Fact]
+        public void FenceInInchesIsRepeatedAlongItsLength()
+        {
+            Shapes s = Maps.New();
+            SymbolProperties fence = General.LoadSymbol("Fence");
+            Symbol sym = new Symbol(100, 300, 0, 0, fence, fence.units, s.PixelsPerUnit) { Selected = false };
+            s.Layers[0].list.Add(sym);
+            // 3 inches a panel at 120 pixels a foot is 30 pixels, four times
+            Assert.Equal(220, sym.X1);
+            foreach (Bitmap b in new[] { Maps.Draw(s), Maps.Draw(s, 1) })
+            {
+                Assert.True(Maps.Same(Color.SaddleBrown, b.GetPixel(205, 310)));
+                Assert.True(Maps.Same(Color.SaddleBrown, b.GetPixel(190, 303)));
+                Assert.False(Maps.Same(Color.SaddleBrown, b.GetPixel(235, 310)));
+            }
+        }
+
+        [Fact]
+        public void TreeInRelativeUnitsFillsTheRectangleItIsPlacedIn()
+        {
+            Shapes s = Maps.New();
+            SymbolProperties tree = General.LoadSymbol("Tree");
+            s.Layers[0].list.Add(new Symbol(100, 100, 200, 160, tree, tree.units, s.PixelsPerUnit) { Selected = false });
+            foreach (Bitmap b in new[] { Maps.Draw(s), Maps.Draw(s, 1) })
+            {
+                Assert.True(Maps.Same(Color.LimeGreen, b.GetPixel(150, 130)));
+                Assert.True(Maps.Same(Color.LimeGreen, b.GetPixel(195, 130)));
+                Assert.False(Maps.Same(Color.LimeGreen, b.GetPixel(205, 130)));
+            }
+        }
+    }
+}
