@@ -640,9 +640,8 @@ namespace DrawingBoard {
 			}
 			else if (pts.Length == 2) {
 				gp.AddLine(pts[0], pts[1]);
-				gp.Widen(p);
-				p.Dispose();
-				if (gp.IsVisible(x, y))
+				// Widen is not in Mono's libgdiplus: test the outline the pen would draw instead
+				if (gp.IsOutlineVisible(x, y, p))
 					return true;
 			}
 			else {

@@ -673,11 +673,10 @@ namespace DrawingBoard
 			else
 			    gp.AddLines(pts);
 
-			gp.Widen(p);
+			// Widen is not in Mono's libgdiplus: test the outline the pen would draw instead
+			bool hit = gp.IsOutlineVisible(x, y, p);
 			p.Dispose();
-			if (gp.IsVisible(x, y))
-				return true;
-			return false;
+			return hit;
 		}
 	}
 }

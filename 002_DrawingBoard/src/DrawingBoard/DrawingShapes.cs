@@ -42,10 +42,8 @@ namespace DrawingBoard
         {
             GraphicsPath gp = new GraphicsPath();
             gp.AddLine(X, Y, X1, Y1);
-            Pen p = new Pen(Color.Black, Math.Max(10, PenWidth));
-            gp.Widen(p);
-            p.Dispose();
-            return gp.IsVisible(x, y);
+            using (Pen p = new Pen(Color.Black, Math.Max(10, PenWidth)))
+                return gp.IsOutlineVisible(x, y, p);
         }
     }
 
