@@ -259,7 +259,7 @@ namespace DrawingBoard
             }
             Rectangle r = Rectangle.FromLTRB(Math.Min(p.X, _down.X), Math.Min(p.Y, _down.Y), Math.Max(p.X, _down.X), Math.Max(p.Y, _down.Y));
             if (r.Width < 4 || r.Height < 4) return;
-            Ele added = NewItem(r);
+            Ele added = CurrentItem == "Linea" ? new Linea(_down.X, _down.Y, p.X, p.Y) : NewItem(r);
             if (added != null) Add(added);
         }
 
