@@ -307,8 +307,15 @@ namespace Mappingboard
         {
             NewTemplateForm form = new NewTemplateForm(tabs);
             if (form.ShowDialog(this) != DialogResult.OK) return;
-            string name = form.TemplateName;
-            TerrainPropertiesList template = form.CopyFrom == "(None)" ? new TerrainPropertiesList() : General.LoadTemplate(form.CopyFrom);
+            AddTemplate(form.TemplateName, form.CopyFrom);
+        }
+
+        /// <summary>
+        /// Saves a new template, copied from another or empty for (None), and adds its tab.
+        /// </summary>
+        internal void AddTemplate(string name, string copyFrom)
+        {
+            TerrainPropertiesList template = copyFrom == "(None)" ? new TerrainPropertiesList() : General.LoadTemplate(copyFrom);
             General.SaveTemplate(template, name);
             _templates[name] = template;
             toolbox.SelectedTab = AddTab(name);
