@@ -17,7 +17,6 @@ lpadmin -d PDF
 dotnet build stubs/SamplePlugin -c Release -nologo -v q
 dotnet build tests/Mappingboard.Tests -c Release -nologo -v q
 bin=002_DrawingBoard/src/Mappingboard/bin/Release/net48
-export MONO_IOMAP=all
 case "$1" in
     test)
         cd tests/Mappingboard.Tests/bin/Release/net48

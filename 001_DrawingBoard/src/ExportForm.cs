@@ -391,7 +391,9 @@ namespace DrawingBoard
                 //dont draw anything outside the map, get the region that will be redrawn
                 Region region = new Region(new RectangleF(offsetX + viewPortOffsetX, offsetY + viewPortOffsetY, mapWidth, mapHeight));
                 Region extraRegion = new Region(new RectangleF(0, 0, width, height));
-                _shapes.Draw(g, offsetX + viewPortOffsetX, offsetY + viewPortOffsetY, zoom, region, extraRegion, bitmap);
+                //the shapes take their offset in map pixels, before the zoom
+                int originX = (int)Math.Round((offsetX + viewPortOffsetX) / zoom), originY = (int)Math.Round((offsetY + viewPortOffsetY) / zoom);
+                _shapes.Draw(g, originX, originY, zoom, region, extraRegion, bitmap);
                 General.multiPassDraw = 0;
                 //make sure grid draws over whole map
                 if (showMargins)
@@ -401,8 +403,8 @@ namespace DrawingBoard
                     g.Transform = saveMatrix;
 
                 g.Clip = region;
-                Grid.DrawGrid(g, _shapes.GridWidth * _shapes.PixelsPerUnit, _shapes.GridHeight * _shapes.PixelsPerUnit, mapWidth, mapHeight
-                    , _shapes.MapGridType, zoom, (int)((offsetX / zoom)), (int)((offsetY / zoom)), _shapes.GetGridPen());
+                Grid.DrawGrid(g, _shapes.GridWidth * _shapes.PixelsPerUnit, _shapes.GridHeight * _shapes.PixelsPerUnit, _shapes.MapPixelWidth, _shapes.MapPixelHeight
+                    , _shapes.MapGridType, zoom, originX, originY, _shapes.GetGridPen());
 
                 if (!fileName.Contains(":"))
                     fileName = Path.Combine(General.ApplicationPath, fileName);
@@ -592,10 +594,12 @@ namespace DrawingBoard
         private void GetViewPortDimensions(out int offsetX, out int offsetY, out int bitmapWidth, out int bitmapHeight)
         {
             ViewPort port = (ViewPort)(uxViewPort.SelectedItem);
-            offsetX = -port.PosX;
-            offsetY = -port.PosY;
-            bitmapWidth = port.Width;
-            bitmapHeight = port.Height;
+            // in pixels at the zoom, as the map's offsets and sizes are
+            float zoom = float.Parse(uxZoom.Text);
+            offsetX = -(int)(port.PosX * zoom);
+            offsetY = -(int)(port.PosY * zoom);
+            bitmapWidth = (int)(port.Width * zoom);
+            bitmapHeight = (int)(port.Height * zoom);
             _shapes.ExportSettings.ExportViewPort = port;
         }
 
