@@ -124,7 +124,7 @@ namespace DrawingBoard
             {
                 DrawWaterMark(g);
             }
-            g.Dispose();
+            // the page's Graphics belongs to the print controller, which ends the page with it
         }
 
 

@@ -92,6 +92,24 @@ namespace Mappingboard.Tests
         }
 
         [Fact]
+        public void MailMergeWritesAnImageForEachRecordWithItsTexts()
+        {
+            // the form's Windows paths are plain file names in the working folder
+            File.WriteAllLines("c:\\mailmergetext.txt", new[] { "unit¬strength", "Alpha¬10", "Bravo¬200", "Charlie¬3000" });
+            Shapes s = Map();
+            s.Layers[0].list.Add(new BoxTesto(400, 50, 700, 200) { Text = "[[unit]] [[strength]]", FontSize = 40, Selected = false });
+            Export(s, "png", "1", 1, true);
+            string[] images = Enumerable.Range(0, 4).Select(i => "c:\\temp\\image" + i + ".jpg").ToArray();
+            Assert.Equal(new[] { true, true, true, false }, images.Select(File.Exists));
+            Bitmap[] pictures = images.Take(3).Select(f => new Bitmap(f)).ToArray();
+            Func<Bitmap, int> ink = b => Enumerable.Range(400, 300).Sum(x => Enumerable.Range(50, 150).Count(y => b.GetPixel(x, y).GetBrightness() < 0.3));
+            Assert.True(ink(pictures[0]) < ink(pictures[1]) && ink(pictures[1]) < ink(pictures[2]));
+            Assert.False(General.IsMailMerge);
+            foreach (Bitmap b in pictures) b.Dispose();
+            foreach (string f in images.Take(3).Concat(new[] { "c:\\mailmergetext.txt" })) File.Delete(f);
+        }
+
+        [Fact]
         public void ZoomTypedAsLettersIsRefused()
         {
             using (ExportForm form = new ExportForm(Map(), Path.GetTempPath()))
