@@ -122,5 +122,31 @@ namespace Mappingboard.Tests
                 Assert.False(Maps.Same(Color.LimeGreen, b.GetPixel(205, 130)));
             }
         }
+
+        [Fact]
+        public void LayersAreDrawnInDrawOrderClippedToTheirRegionAndSkippedWhenHidden()
+        {
+            Shapes s = Maps.New();
+            s.Layers[0].list.Add(new Rect(100, 100, 400, 200) { Filled = true, FillColor = Color.Red, DrawOrder = 2, Selected = false });
+            s.Layers[0].list.Add(new Rect(150, 150, 250, 250) { Filled = true, FillColor = Color.Blue, DrawOrder = 1, Selected = false });
+            s.Layers.Add(new ShapeList { Visible = false, list = { new Rect(10, 10, 50, 50) { Filled = true, FillColor = Color.Green, Selected = false } } });
+            s.Layers.Add(new ShapeList { DrawsInMargins = true, list = { new Rect(100, 350, 400, 400) { Filled = true, FillColor = Color.Orange, Selected = false } } });
+            foreach (int pass in new[] { 0, 1 })
+            {
+                Bitmap b = new Bitmap(s.MapPixelWidth, s.MapPixelHeight);
+                using (Graphics g = Graphics.FromImage(b))
+                {
+                    General.multiPassDraw = pass;
+                    s.Draw(g, 0, 0, 1f, new Region(new Rectangle(0, 0, 300, 300)), new Region(new Rectangle(0, 0, 720, 480)), b);
+                    General.multiPassDraw = 0;
+                }
+                Assert.True(Maps.Same(Color.Red, b.GetPixel(200, 180)));
+                Assert.True(Maps.Same(Color.Blue, b.GetPixel(200, 220)));
+                Assert.True(Maps.Same(Color.Red, b.GetPixel(290, 150)));
+                Assert.False(Maps.Same(Color.Red, b.GetPixel(310, 150)));
+                Assert.False(Maps.Same(Color.Green, b.GetPixel(30, 30)));
+                Assert.True(Maps.Same(Color.Orange, b.GetPixel(350, 380)));
+            }
+        }
     }
 }
