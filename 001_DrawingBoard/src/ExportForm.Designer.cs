@@ -179,7 +179,7 @@ namespace DrawingBoard
             this.uxMailMerge.TabIndex = 15;
             this.uxMailMerge.Text = "Mail Merge";
             this.uxMailMerge.UseVisualStyleBackColor = true;
-            this.uxMailMerge.Visible = false;
+            this.uxMailMerge.Visible = true;
             // 
             // label4
             // 
