@@ -108,6 +108,7 @@ namespace Mappingboard.Tests
             using (MainForm form = Open())
             using (NewTemplateForm dialog = new NewTemplateForm(form.tabs))
             {
+                TerrainPropertiesList original = General.DefaultProperties;
                 dialog.Show();
                 Assert.Equal("DefaultTerrain", dialog.CopyFrom);
                 TextBox name = (TextBox)typeof(NewTemplateForm).GetField("uxName", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
@@ -117,6 +118,7 @@ namespace Mappingboard.Tests
                 Assert.True(File.Exists(file));
                 File.Delete(file);
                 Assert.Equal("Desert", form.toolbox.SelectedTab.Text);
+                Assert.NotSame(original, General.DefaultProperties);
                 Assert.Equal(2, form.toolbox.TabCount);
                 Assert.Contains("Road", ((ListView)form.toolbox.SelectedTab.Controls[0]).Items.Cast<ListViewItem>().Select(i => i.Text));
             }

@@ -14,8 +14,7 @@ namespace Mappingboard.Tests
     {
         public static Shapes New()
         {
-            if (General.DefaultProperties == null || General.TemplateName != "DefaultTerrain")
-                General.LoadDefaults("DefaultTerrain.xml");
+            General.LoadDefaults("DefaultTerrain.xml");
             return new Shapes(General.DefaultProperties);
         }
 

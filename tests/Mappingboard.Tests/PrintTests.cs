@@ -12,7 +12,7 @@ namespace Mappingboard.Tests
         [Fact]
         public void PrintWritesAPdfPageWithTheMapCentred()
         {
-            string[] folders = { "/var/spool/cups-pdf/ANONYMOUS", Environment.GetEnvironmentVariable("HOME") + "/PDF" };
+            string[] folders = { "/var/spool/cups-pdf/ANONYMOUS", Environment.GetEnvironmentVariable("HOME") + "/PDF", "/root/PDF" };
             DateTime start = DateTime.Now.AddSeconds(-1);
             using (MainForm form = AppTests.Open())
             {
