@@ -1,5 +1,5 @@
 #!/bin/bash
-# Installs what MappingBoard needs from Debian (Mono, libgdiplus, Xvfb, and CUPS with its PDF
+# Installs what the map-drawing app needs from Debian (Mono, libgdiplus, Xvfb, and CUPS with its PDF
 # printer), builds the app, the sample plug-in and the tests, then runs the tests (./run.sh test)
 # or starts the app (./run.sh start).
 set -e

@@ -1,5 +1,5 @@
 /*
- * A sample plug-in shape for MappingBoard, not part of the app: an IPlugin that draws a compass
+ * A sample plug-in shape for the app, not part of the app: an IPlugin that draws a compass
  * rose from the corners of its host shape.
  */
 using System.Drawing;

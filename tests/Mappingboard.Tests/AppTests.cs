@@ -44,7 +44,11 @@ namespace Mappingboard.Tests
         [Fact]
         public void TrialEndsSixteenDaysAfterTheFirstRun()
         {
-            RegistryKey key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Brinorex\\MappingBoard");
+            Program.TrialOver();
+            // the key that the trial keeps its values in
+            RegistryKey software = Registry.LocalMachine.OpenSubKey("SOFTWARE");
+            RegistryKey key = software.GetSubKeyNames().SelectMany(m => software.OpenSubKey(m).GetSubKeyNames().Select(p => software.OpenSubKey(m + "\\" + p, true)))
+                .First(k => k.GetValue("mb1") != null);
             object[] saved = new[] { "mb1", "mb2", "test" }.Select(n => key.GetValue(n)).ToArray();
             try
             {

@@ -31,7 +31,7 @@ namespace Mappingboard
 
         public MainForm()
         {
-            Text = "MappingBoard";
+            Text = "Map Drawing Board";
             Size = new Size(1200, 800);
             Panel scroll = new Panel { Dock = DockStyle.Fill, AutoScroll = true, BackColor = SystemColors.AppWorkspace };
             scroll.Controls.Add(canvas);

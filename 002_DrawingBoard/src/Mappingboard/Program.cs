@@ -15,7 +15,7 @@ namespace Mappingboard
             Application.EnableVisualStyles();
             if (TrialOver())
             {
-                MessageBox.Show("The trial period of MappingBoard has ended.", "MappingBoard", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show("The trial period has ended.", "Trial", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
             Application.Run(new MainForm());
