@@ -101,11 +101,9 @@ namespace DrawingBoard
             ShowBorder = true;
         }
 
-        public BoxTesto(int x, int y, int x1, int y1) : this()
+        public BoxTesto(int x, int y, int x1, int y1) : base(x, y, x1, y1)
         {
-            X = x; Y = y; X1 = x1; Y1 = y1;
-            Selected = true;
-            endMoveRedim();
+            ShowBorder = true;
         }
 
         public override void Draw(Graphics g, int dx, int dy, float zoom)

@@ -78,27 +78,24 @@ namespace Mappingboard
         private MenuStrip Menus()
         {
             MenuStrip menu = new MenuStrip();
-            Menu(menu, "&File", "&New", (Action)NewMap, "&Open...", (Action)OpenMap, "&Save", (Action)(() => SaveMap(false)),
-                "Save &As...", (Action)(() => SaveMap(true)), "&Export...", (Action)Export, "&Print...", (Action)Print, "E&xit", (Action)Close);
-            Menu(menu, "&Edit", "&Undo", (Action)canvas.Undo, "&Delete", (Action)canvas.DeleteSelected,
-                "&Group", (Action)canvas.GroupSelected, "U&ngroup", (Action)canvas.UngroupSelected);
-            Menu(menu, "F&eatures", "&Save Selected Features...", (Action)SaveFeatures, "&Load Features...", (Action)LoadFeatures,
-                "Feature &Images...", (Action)(() => { new ImageListForm().ShowDialog(this); canvas.Invalidate(); }));
-            Menu(menu, "&Terrain", "Set As &Default", (Action)SetAsDefault, "&Reset To Default", (Action)(() => ResetToDefault(false)),
-                "Reset To &Current Default", (Action)(() => ResetToDefault(true)), "Convert To &Linear", (Action)ConvertToLinear,
-                "&Save Template", (Action)(() => General.SaveTemplate(General.DefaultProperties, toolbox.SelectedTab.Text)),
-                "&New Template...", (Action)NewTemplate);
+            Menu(menu, "&File", ("&New", NewMap), ("&Open...", OpenMap), ("&Save", () => SaveMap(false)),
+                ("Save &As...", () => SaveMap(true)), ("&Export...", Export), ("&Print...", Print), ("E&xit", Close));
+            Menu(menu, "&Edit", ("&Undo", canvas.Undo), ("&Delete", canvas.DeleteSelected),
+                ("&Group", canvas.GroupSelected), ("U&ngroup", canvas.UngroupSelected));
+            Menu(menu, "F&eatures", ("&Save Selected Features...", SaveFeatures), ("&Load Features...", LoadFeatures),
+                ("Feature &Images...", () => { new ImageListForm().ShowDialog(this); canvas.Invalidate(); }));
+            Menu(menu, "&Terrain", ("Set As &Default", SetAsDefault), ("&Reset To Default", () => ResetToDefault(false)),
+                ("Reset To &Current Default", () => ResetToDefault(true)), ("Convert To &Linear", ConvertToLinear),
+                ("&Save Template", () => General.SaveTemplate(General.DefaultProperties, toolbox.SelectedTab.Text)),
+                ("&New Template...", NewTemplate));
             return menu;
         }
 
-        private static void Menu(MenuStrip menu, string name, params object[] items)
+        private static void Menu(MenuStrip menu, string name, params (string text, Action action)[] items)
         {
             ToolStripMenuItem top = new ToolStripMenuItem(name);
-            for (int i = 0; i < items.Length; i += 2)
-            {
-                Action action = (Action)items[i + 1];
-                top.DropDownItems.Add((string)items[i], null, (o, e) => action());
-            }
+            foreach (var item in items)
+                top.DropDownItems.Add(item.text, null, (o, e) => item.action());
             menu.Items.Add(top);
         }
 
@@ -223,8 +220,7 @@ namespace Mappingboard
 
         private void Print()
         {
-            PrintDialog dialog = new PrintDialog { UseEXDialog = true };
-            dialog.Document = PrintDocumentFor(dialog.PrinterSettings);
+            PrintDialog dialog = new PrintDialog { UseEXDialog = true, PrinterSettings = new PrinterSettings() };
             if (dialog.ShowDialog(this) == DialogResult.OK)
                 PrintDocumentFor(dialog.PrinterSettings).Print();
         }
