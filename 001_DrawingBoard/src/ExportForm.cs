@@ -38,6 +38,8 @@ namespace DrawingBoard
                 uxFileName.Text = Path.Combine(_initialFolder, "map1.png");
             else
                 uxFileName.Text = _shapes.ExportSettings.ExportFileName;
+            uxZoom.Text = _shapes.ExportSettings.Zoom.ToString();
+            uxZoomTextures.Checked = _shapes.ExportSettings.ZoomTextures;
 
             GetViewPorts();
         }
@@ -412,6 +414,8 @@ namespace DrawingBoard
                 g.Dispose();
                 this.saveBitmap(fileName, bitmap, GetFormat(), long.Parse(uxQuality.Text));
                 _shapes.ExportSettings.ExportFileName = fileName;
+                _shapes.ExportSettings.Zoom = zoom;
+                _shapes.ExportSettings.ZoomTextures = uxZoomTextures.Checked;
                 bitmap.Dispose();
                 return true;
             }
@@ -585,6 +589,8 @@ namespace DrawingBoard
                     }
                 }
             }
+            if (uxViewPort.SelectedIndex > 1)
+                return;
             if (_shapes.ExportSettings.ShowMargins)
                 uxViewPort.SelectedIndex = 0;
             else

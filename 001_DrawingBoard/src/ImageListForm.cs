@@ -85,7 +85,9 @@ namespace DrawingBoard
         private void lvImages_AfterLabelEdit(object sender, LabelEditEventArgs e)
         {
             if (e.Label == null) return;
-            ImageItem img = General.Images.GetImageItem(new Guid(lvImages.SelectedItems[0].ImageKey));
+            ListViewItem item = lvImages.Items[e.Item];
+            ImageList images = item.Tag.ToString() == "MAP" ? General.Images : General.DefaultProperties.Images;
+            ImageItem img = images.GetImageItem(new Guid(item.ImageKey));
             img.Name = e.Label;
         }
 

@@ -599,24 +599,24 @@ namespace DrawingBoard
 			{
 				case MilitaryUnitSize.Squad:
 					size = new SolidBrush(Color.Black);
-                    g.FillEllipse(size, ((X1 + X) / 2 + dx - (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (float)((X1 - X) / 10), (float)((X1 - X) / 10));
+                    g.FillEllipse(size, ((X1 + X) / 2 + dx - (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
 					unX = ((X1 + X)/2 + dx - (X1 - X)/10) * zoom;
 					unWidth = (X1 - X)/5 * zoom;
 					break;
 					
 				case MilitaryUnitSize.LargeSquad:
 					size = new SolidBrush(Color.Black);
-					g.FillEllipse(size, ((X1 + X) / 2 + dx - 3 * (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (float)((X1 - X) / 10), (float)((X1 - X) / 10));
-					g.FillEllipse(size, ((X1 + X) / 2 + dx + (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (float)((X1 - X) / 10), (float)((X1 - X) / 10));
+					g.FillEllipse(size, ((X1 + X) / 2 + dx - 3 * (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
+					g.FillEllipse(size, ((X1 + X) / 2 + dx + (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
 					unX = ((X1 + X)/2 + dx - (X1 - X)/5) * zoom;
 					unWidth = (X1 - X)/2.5f * zoom;
 					break;
 
 				case MilitaryUnitSize.Platoon:
 					size = new SolidBrush(Color.Black);
-					g.FillEllipse(size, ((X1 + X) / 2 + dx - (X1 - X) / 5) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (float)((X1 - X) / 10), (float)((X1 - X) / 10));
-					g.FillEllipse(size, ((X1 + X) / 2 + dx - (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (float)((X1 - X) / 10), (float)((X1 - X) / 10));
-					g.FillEllipse(size, ((X1 + X) / 2 + dx + (X1 - X) / 10) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (float)((X1 - X) / 10), (float)((X1 - X) / 10));
+					g.FillEllipse(size, ((X1 + X) / 2 + dx - (X1 - X) / 5) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
+					g.FillEllipse(size, ((X1 + X) / 2 + dx - (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
+					g.FillEllipse(size, ((X1 + X) / 2 + dx + (X1 - X) / 10) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
 					unX = ((X1 + X)/2 + dx - (X1 - X)/4) * zoom;
 					unWidth = (X1 - X)/2 * zoom;
 					break;

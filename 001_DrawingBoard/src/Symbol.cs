@@ -404,11 +404,7 @@ namespace DrawingBoard
         }
         public override bool contains(int x, int y)
         {
-            int x1;
-            if (_repeats > 1) x1 = X1 * _repeats;
-            else x1 = X1;
-
-            return new System.Drawing.Rectangle(X, Y, x1 - X, Y1 - Y).Contains(x, y);
+            return new System.Drawing.Rectangle(X, Y, X1 - X, Y1 - Y).Contains(x, y);
         }
     }
 }

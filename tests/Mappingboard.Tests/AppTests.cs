@@ -139,6 +139,11 @@ namespace Mappingboard.Tests
                 button(0, "cmdDelete").PerformClick();
                 Assert.Equal(new[] { "Layer 3", "Layer 2" }, form.canvas.s.Layers.Select(l => l.Name));
                 Assert.Equal(2, form.layers.Controls.Count);
+                button(1, "cmdDelete").PerformClick();
+                button(0, "cmdDelete").PerformClick();
+                Choose(form, "Rect");
+                Drag(form.canvas, 100, 100, 200, 200);
+                Assert.IsType<Rect>(form.canvas.s.Layers.Single().list.Single());
             }
         }
     }

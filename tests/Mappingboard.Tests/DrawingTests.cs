@@ -93,6 +93,17 @@ namespace Mappingboard.Tests
         }
 
         [Fact]
+        public void SquadDotIsScaledWithItsFrame()
+        {
+            Shapes s = Maps.New();
+            s.Layers[0].list.Add(new MilitarySymbol(100, 100, 200, 160) { UnitSize = MilitaryUnitSize.Squad, Selected = false });
+            // at zoom 0.5 the dot, a tenth of the frame's width, is 5 pixels wide from x 72.5
+            Bitmap b = Maps.Draw(s, 0, 0.5f);
+            Assert.True(Maps.Same(Color.Black, b.GetPixel(75, 46)));
+            Assert.False(Maps.Same(Color.Black, b.GetPixel(80, 46)));
+        }
+
+        [Fact]
         public void FenceInInchesIsRepeatedAlongItsLength()
         {
             Shapes s = Maps.New();
@@ -101,6 +112,8 @@ namespace Mappingboard.Tests
             s.Layers[0].list.Add(sym);
             // 3 inches a panel at 120 pixels a foot is 30 pixels, four times
             Assert.Equal(220, sym.X1);
+            Assert.True(sym.contains(215, 310));
+            Assert.False(sym.contains(305, 310));
             foreach (Bitmap b in new[] { Maps.Draw(s), Maps.Draw(s, 1) })
             {
                 Assert.True(Maps.Same(Color.SaddleBrown, b.GetPixel(205, 310)));

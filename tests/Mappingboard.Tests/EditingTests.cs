@@ -31,8 +31,10 @@ namespace Mappingboard.Tests
                     Assert.Equal(new[] { 120, 120, 220, 180 }, Corners(e));
                     Drag(canvas, 220, 180, 240, 200);
                     Assert.Equal(new[] { 120, 120, 240, 200 }, Corners(e));
+                    e._rotation = 30;
                     canvas.Undo();
                     Assert.Equal(new[] { 100, 100, 200, 160 }, Corners(e));
+                    Assert.Equal(0, e._rotation);
                     canvas.DeleteSelected();
                     Assert.Empty(canvas.s.Layers[0].list);
                 }

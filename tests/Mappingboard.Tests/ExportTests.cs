@@ -80,6 +80,12 @@ namespace Mappingboard.Tests
             s.Layers[0].list.Add(port);
             string file = Export(s, "png", "2", 2);
             Assert.Same(port, s.ExportSettings.ExportViewPort);
+            using (ExportForm form = new ExportForm(s, Path.GetTempPath()))
+            {
+                form.Show();
+                Assert.Same(port, Field<ComboBox>(form, "uxViewPort").SelectedItem);
+                Assert.Equal("2", Field<TextBox>(form, "uxZoom").Text);
+            }
             using (Bitmap b = new Bitmap(file))
             {
                 Assert.Equal(new Size(200, 80), b.Size);

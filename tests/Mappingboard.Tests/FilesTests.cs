@@ -79,6 +79,39 @@ namespace Mappingboard.Tests
         }
 
         [Fact]
+        public void TemplateImageIsRenamedInFeatureImages()
+        {
+            using (MainForm form = Open())
+            using (ImageListForm images = new ImageListForm())
+            {
+                images.Show();
+                ListView list = (ListView)typeof(ImageListForm).GetField("lvImages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(images);
+                ListViewItem wheat = list.Items.Cast<ListViewItem>().Single(i => i.Text == "Wheat");
+                typeof(ImageListForm).GetMethod("lvImages_AfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(images, new object[] { list, new LabelEditEventArgs(wheat.Index, "Barley") });
+                Assert.Equal("Barley", General.DefaultProperties.Images.GetImageItem(new Guid(wheat.ImageKey)).Name);
+            }
+        }
+
+        [Fact]
+        public void ResetToCurrentDefaultActsOnlyWithAnEntryOfTheFeaturesKind()
+        {
+            using (MainForm form = Open())
+            {
+                Place(form, "Road", 100, 100, 200, 100);
+                LinearTerrain road = (LinearTerrain)form.canvas.s.Layers[0].list.Single();
+                MethodInfo reset = typeof(MainForm).GetMethod("ResetToDefault", BindingFlags.NonPublic | BindingFlags.Instance);
+                Choose(form, "Wood");
+                reset.Invoke(form, new object[] { true });
+                Assert.Equal(2, road.Pens.Count);
+                Assert.False(road.Curved);
+                Choose(form, "River");
+                reset.Invoke(form, new object[] { true });
+                Assert.True(road.Curved);
+            }
+        }
+
+        [Fact]
         public void SavedEntriesPlaceTheFeaturesOfAFeatureFileOrAnObjectFile()
         {
             using (MainForm form = Open())

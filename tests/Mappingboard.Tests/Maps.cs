@@ -30,7 +30,7 @@ namespace Mappingboard.Tests
             return e;
         }
 
-        public static Bitmap Draw(Shapes s, int pass = 0)
+        public static Bitmap Draw(Shapes s, int pass = 0, float zoom = 1f)
         {
             Bitmap b = new Bitmap(s.MapPixelWidth, s.MapPixelHeight);
             using (Graphics g = Graphics.FromImage(b))
@@ -38,7 +38,7 @@ namespace Mappingboard.Tests
                 g.Clear(s.BackColor);
                 Region map = new Region(new Rectangle(0, 0, b.Width, b.Height));
                 General.multiPassDraw = pass;
-                s.Draw(g, 0, 0, 1f, map, map, b);
+                s.Draw(g, 0, 0, zoom, map, map, b);
                 General.multiPassDraw = 0;
             }
             return b;

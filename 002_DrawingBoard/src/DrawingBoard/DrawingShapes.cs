@@ -63,11 +63,11 @@ namespace DrawingBoard
             endMoveRedim();
         }
 
-        [Category("Text"), Description("The text; [[field]] is replaced by a mail merge")]
+        [Category("Lettering"), Description("The text; [[field]] is replaced by a mail merge")]
         public string Text { get; set; } = "Text";
-        [Category("Text"), Description("Font name")]
+        [Category("Lettering"), Description("Font name")]
         public string FontName { get; set; } = "Arial";
-        [Category("Text"), Description("Font size")]
+        [Category("Lettering"), Description("Font size")]
         public float FontSize { get; set; } = 12f;
         [Category("Layout"), Description("Rotation angle")]
         public int Rotation { get { return _rotation; } set { _rotation = value; } }

@@ -162,6 +162,7 @@ namespace DrawingBoard
             to.Filled = from.Filled;
             to.ShowBorder = from.ShowBorder;
             to.Transparency = from.Transparency;
+            to._rotation = from._rotation;
             to.sonoUnaLinea = from.sonoUnaLinea;
             to.OnGrpXRes = from.OnGrpXRes;
             to.OnGrpX1Res = from.OnGrpX1Res;

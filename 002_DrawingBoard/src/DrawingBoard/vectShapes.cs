@@ -307,6 +307,7 @@ namespace DrawingBoard
         /// </summary>
         public void Add(Ele ele)
         {
+            if (s.Layers.Count == 0) s.Layers.Add(new ShapeList());
             s.CurrentLayer = Math.Max(0, Math.Min(s.CurrentLayer, s.Layers.Count - 1));
             s.Layers[s.CurrentLayer].list.Add(ele);
             Added(ele);

@@ -193,8 +193,18 @@ namespace Mappingboard
         {
             OpenFileDialog dialog = new OpenFileDialog { Filter = "Maps (*.mapz;*.map)|*.mapz;*.map|All files|*.*" };
             if (dialog.ShowDialog(this) != DialogResult.OK) return;
+            Shapes shapes;
+            try
+            {
+                shapes = General.Load(dialog.FileName);
+            }
+            catch
+            {
+                MessageBox.Show("The map could not be opened", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
             fileName = dialog.FileName;
-            canvas.SetShapes(General.Load(fileName));
+            canvas.SetShapes(shapes);
             ShowLayers();
         }
 
@@ -277,6 +287,8 @@ namespace Mappingboard
         private void ResetToDefault(bool current)
         {
             Ele feature = SelectedFeature();
+            TerrainProperties entry = General.DefaultProperties.CurrentTerrain;
+            if (current && (entry == null || entry.TerrainType != (feature is LinearTerrain ? "LINEAR" : "AREA"))) return;
             if (feature is LinearTerrain)
             {
                 if (current) ((LinearTerrain)feature).ToCurrentDefault();
@@ -332,6 +344,8 @@ namespace Mappingboard
                 control.moveUp += (c, e) => MoveLayer(c.Index, c.Index - 1);
                 control.moveDown += (c, e) => MoveLayer(c.Index, c.Index + 1);
                 control.deleteLayer += (c, e) => { list.RemoveAt(c.Index); canvas.s.CurrentLayer = 0; ShowLayers(); };
+                foreach (CheckBox box in control.Controls.OfType<CheckBox>())
+                    box.CheckedChanged += (o, e) => canvas.Invalidate();
                 control.UpdateIcon();
                 layers.Controls.Add(control);
             }
