@@ -90,17 +90,11 @@ namespace Mappingboard.Tests
                 Assert.True(Maps.Same(Color.Black, b.GetPixel(150, 160)));
                 Assert.True(Maps.Same(s.BackColor, b.GetPixel(250, 130)));
             }
-        }
-
-        [Fact]
-        public void SquadDotIsScaledWithItsFrame()
-        {
-            Shapes s = Maps.New();
-            s.Layers[0].list.Add(new MilitarySymbol(100, 100, 200, 160) { UnitSize = MilitaryUnitSize.Squad, Selected = false });
-            // at zoom 0.5 the dot, a tenth of the frame's width, is 5 pixels wide from x 72.5
-            Bitmap b = Maps.Draw(s, 0, 0.5f);
-            Assert.True(Maps.Same(Color.Black, b.GetPixel(75, 46)));
-            Assert.False(Maps.Same(Color.Black, b.GetPixel(80, 46)));
+            // a Squad's dot at zoom 0.5 is a tenth of the frame's width, 5 pixels from x 72.5
+            m.UnitSize = MilitaryUnitSize.Squad;
+            Bitmap half = Maps.Draw(s, 0, 0.5f);
+            Assert.True(Maps.Same(Color.Black, half.GetPixel(75, 46)));
+            Assert.False(Maps.Same(Color.Black, half.GetPixel(80, 46)));
         }
 
         [Fact]
