@@ -130,6 +130,11 @@ namespace DrawingBoard {
 			t.copyGradprop(this);
 			t.Closed=Closed;
 			t.Curved=Curved;
+			t.Tension=Tension;
+			t.TerrainType=TerrainType;
+			t.Hatched=Hatched;
+			t.HatchStyle=HatchStyle;
+			t.BackGroundImage=BackGroundImage;
 
 			return t;
 		}
@@ -172,6 +177,9 @@ namespace DrawingBoard {
 			}
 			if (Rotation > 0) {
 				Matrix m = new Matrix();
+				if (FadeEdges==AreaTerrain.FadeType.PathGradient &&  FillMode == TerrainFillMode.ImageFill)
+					m.RotateAt(Rotation, new PointF((X1 - X) / 2 * zoom, (Y1 - Y) / 2 * zoom));
+				else
 				m.RotateAt(Rotation, new PointF((X + dx + (X1 - X) / 2) * zoom, (Y + dy + (Y1 - Y) / 2) * zoom));
 				gp.Transform(m);
 			}
@@ -180,6 +188,7 @@ namespace DrawingBoard {
 				if (FillMode == TerrainFillMode.ColorFill || FillMode == TerrainFillMode.ImageAndColorFill) {
 					Brush b = GetColorBrush(gp);
 					g.FillPath(b, gp);
+					b.Dispose();
 				}
 				if (FillMode == TerrainFillMode.ImageFill || FillMode == TerrainFillMode.ImageAndColorFill) {
 					Brush brushImage = getBrush(dx, dy, zoom);
@@ -189,8 +198,10 @@ namespace DrawingBoard {
 						brushImage.Dispose();
 					}
 					else {
-						System.Drawing.Image img = DrawFade(gp, brushImage);
+						System.Drawing.Image img = DrawFade(gp, brushImage, zoom);
 						g.DrawImageUnscaled(img, (int)((X + dx)*zoom), (int)((Y + dy)*zoom ));
+						img.Dispose();
+						brushImage.Dispose();
 					}
 				}
 			}
@@ -198,21 +209,25 @@ namespace DrawingBoard {
 				DrawBorderFade(g, gp, zoom);
 				
 			}
+			if (FadeEdges==AreaTerrain.FadeType.PathGradient &&  FillMode == TerrainFillMode.ImageFill)
+				using (Matrix m = new Matrix(1, 0, 0, 1, (X + dx) * zoom, (Y + dy) * zoom))
+					gp.Transform(m);  // the border goes round the feature where its image is drawn
 			if (ShowBorder || Selected)
 				g.DrawPath(p, gp);
 			gp.Dispose();
 			p.Dispose();
 		}
-		private unsafe System.Drawing.Image DrawFade(System.Drawing.Drawing2D.GraphicsPath path, Brush brush)
+		private unsafe System.Drawing.Image DrawFade(System.Drawing.Drawing2D.GraphicsPath path, Brush brush, float zoom)
 		{
-			
-			Bitmap bmp = new Bitmap(Width, Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+			// the path is scaled by the zoom, so the bitmaps are too
+			int width = (int)(Width * zoom), height = (int)(Height * zoom);
+			Bitmap bmp = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 			Graphics g = System.Drawing.Graphics.FromImage(bmp);
 			g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 			g.FillPath(brush, path);
 			g.Dispose();
 			
-			Bitmap fade = new Bitmap(Width, Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb );
+			Bitmap fade = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb );
 			g = System.Drawing.Graphics.FromImage(fade);
 			System.Drawing.Drawing2D.PathGradientBrush br = new PathGradientBrush(path);
 			
@@ -228,8 +243,8 @@ namespace DrawingBoard {
 			g.FillPath( br, path);
 			g.Dispose();
 			br.Dispose();
-			System.Drawing.Imaging.BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, Width, Height), System.Drawing.Imaging.ImageLockMode.WriteOnly,System.Drawing.Imaging.PixelFormat.Format32bppArgb  );
-			System.Drawing.Imaging.BitmapData fadeData = fade.LockBits(new Rectangle(0, 0, Width, Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, fade.PixelFormat);
+			System.Drawing.Imaging.BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, width, height), System.Drawing.Imaging.ImageLockMode.ReadWrite,System.Drawing.Imaging.PixelFormat.Format32bppArgb  );
+			System.Drawing.Imaging.BitmapData fadeData = fade.LockBits(new Rectangle(0, 0, width, height), System.Drawing.Imaging.ImageLockMode.ReadOnly, fade.PixelFormat);
 			for(int y = 0; y < fade.Height; ++y)
 			{
 				byte* row = (byte*)bmpData.Scan0.ToPointer() + (y * bmpData.Stride);
@@ -259,7 +274,7 @@ namespace DrawingBoard {
 			TextureBrush br = new TextureBrush(General.MapBackGround);
 			g.FillPath(br, path);
 			g.Dispose();
-			System.Drawing.Imaging.BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, Width, Height), System.Drawing.Imaging.ImageLockMode.WriteOnly,System.Drawing.Imaging.PixelFormat.Format32bppArgb  );
+			System.Drawing.Imaging.BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, Width, Height), System.Drawing.Imaging.ImageLockMode.ReadWrite,System.Drawing.Imaging.PixelFormat.Format32bppArgb  );
 			System.Drawing.Imaging.BitmapData bgData = bg.LockBits(new Rectangle(0, 0, Width, Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, bg.PixelFormat);
 			for(int y = 0; y < bg.Height; ++y)
 			{
@@ -313,6 +328,7 @@ namespace DrawingBoard {
 				else {
 					Bitmap bmp=new Bitmap(penImage);
 					Bitmap bmp0=new Bitmap(bmp, (int)(bmp.Width * zoom), (int)(bmp.Height * zoom));
+					bmp.Dispose();
 					return new TextureBrush(bmp0);
 				}
 			}
@@ -375,6 +391,7 @@ namespace DrawingBoard {
 				
 				g.DrawImage(img, new Rectangle(0, 0, width,height ),0, 0, img.Width, img.Height, GraphicsUnit.Pixel, imageAtt);
 				g.Dispose();
+				imageAtt.Dispose();
 				var tb=new TextureBrush(bmp0);
 				return tb;
 			}
@@ -485,6 +502,7 @@ namespace DrawingBoard {
 				else {
 					Bitmap bmp=new Bitmap(_fillImageItem.image);
 					Bitmap bmp0=new Bitmap(bmp, (int)(bmp.Width * zoom), (int)(bmp.Height * zoom));
+					bmp.Dispose();
 					return new TextureBrush(bmp0);
 				}
 			} else {
@@ -546,6 +564,7 @@ namespace DrawingBoard {
 				
 				g.DrawImage(img, new Rectangle(0, 0, width,height),0, 0, img.Width, img.Height, GraphicsUnit.Pixel, imageAtt);
 				g.Dispose();
+				imageAtt.Dispose();
 				var tb=new TextureBrush(bmp0);
 				return tb;
 			}

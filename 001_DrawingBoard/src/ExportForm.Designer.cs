@@ -69,6 +69,7 @@ namespace DrawingBoard
             this.uxFileName.Size = new System.Drawing.Size(293, 20);
             this.uxFileName.TabIndex = 3;
             this.uxFileName.Text = "map1.png";
+            this.uxFileName.TextChanged += new System.EventHandler(this.uxFileName_TextChanged);
             // 
             // button1
             // 

@@ -109,7 +109,7 @@ namespace DrawingBoard
 
         private void uxExport_Click(object sender, EventArgs e)
         {
-            //Do not ask if file already exists if using a SaveFileDialog, it does it already
+            //Do not ask if file already exists if the name was picked in a SaveFileDialog, it does it already
             if (!this._fileDialogUsed && File.Exists(this.uxFileName.Text))
             {
                 if (MessageBox.Show("File " + this.uxFileName.Text + " already exists.\nDo you want to replace it?", "Export", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) ==
@@ -140,7 +140,7 @@ namespace DrawingBoard
 
             while (General.MailMergeLine())
             {
-                this.SaveMap(@"c:\temp\image" + (counter++) + @".jpg");
+                this.SaveMap(@"c:\temp\image" + (counter++) + "." + uxImageFormat.SelectedItem);
             }
 
             General.EndMailMerge();
@@ -353,7 +353,7 @@ namespace DrawingBoard
                         case (BackgroundImageStyle.None):
                             break;
                         case (BackgroundImageStyle.Stretch):
-                            g.DrawImage(_shapes.MapBackGroundImage.image, offsetX - 1, offsetY - 1,
+                            g.DrawImage(_shapes.MapBackGroundImage.image, offsetX + viewPortOffsetX - 1, offsetY + viewPortOffsetY - 1,
                                         mapWidth + 1, mapHeight + 1);
                             break;
                         case (BackgroundImageStyle.Tile):
@@ -363,24 +363,29 @@ namespace DrawingBoard
                                 Bitmap zoomImage = new Bitmap(_shapes.MapBackGroundImage.image);
                                 Image image = ScaleBySize(zoomImage, (int)(zoomImage.Width * zoom), (int)(zoomImage.Height * zoom));
                                 TextureBrush textureBrush = new TextureBrush(image);
-                                g.FillRectangle(textureBrush, offsetX - 1, offsetY - 1, mapWidth + 1, mapHeight + 1);
+                                textureBrush.TranslateTransform(viewPortOffsetX, viewPortOffsetY);
+                                g.FillRectangle(textureBrush, offsetX + viewPortOffsetX - 1, offsetY + viewPortOffsetY - 1, mapWidth + 1, mapHeight + 1);
+                                textureBrush.Dispose();
+                                image.Dispose();
+                                zoomImage.Dispose();
                             }
                             else
                             {
                                 TextureBrush textureBrush = new TextureBrush(_shapes.MapBackGroundImage.image);
-                                g.FillRectangle(textureBrush, offsetX - 1, offsetY - 1, mapWidth + 1, mapHeight + 1);
+                                textureBrush.TranslateTransform(viewPortOffsetX, viewPortOffsetY);
+                                g.FillRectangle(textureBrush, offsetX + viewPortOffsetX - 1, offsetY + viewPortOffsetY - 1, mapWidth + 1, mapHeight + 1);
                             }
                             break;
                         default:
                             if (uxZoomTextures.Checked)
                             {
-                                g.DrawImage(_shapes.MapBackGroundImage.image, offsetX, offsetY,
+                                g.DrawImage(_shapes.MapBackGroundImage.image, offsetX + viewPortOffsetX, offsetY + viewPortOffsetY,
                                         _shapes.MapBackGroundImage.image.Width * zoom,
                                         _shapes.MapBackGroundImage.image.Height * zoom);
                             }
                             else
                             {
-                                g.DrawImage(_shapes.MapBackGroundImage.image, offsetX, offsetY);
+                                g.DrawImage(_shapes.MapBackGroundImage.image, offsetX + viewPortOffsetX, offsetY + viewPortOffsetY);
                             }
                             break;
                     }
@@ -554,6 +559,11 @@ namespace DrawingBoard
                 uxFileName.Text = dialog.FileName;
                 this._fileDialogUsed = true;
             }
+        }
+
+        private void uxFileName_TextChanged(object sender, EventArgs e)
+        {
+            this._fileDialogUsed = false;
         }
 
         private void uxQuality_KeyPress(object sender, KeyPressEventArgs e)

@@ -31,7 +31,7 @@ namespace DrawingBoard
             {
                 int result = Convert.ToInt32(GetAsyncKeyState(Keys.ShiftKey).ToString());
 
-                if (result == -32767)
+                if (result < 0)
                     return true;
                 else
                     return false;
@@ -44,7 +44,7 @@ namespace DrawingBoard
             {
                 int result = Convert.ToInt32(GetAsyncKeyState(Keys.ControlKey).ToString());
 
-                if (result == -32767)
+                if (result < 0)
                     return true;
                 else
                     return false;
@@ -87,10 +87,12 @@ namespace DrawingBoard
             {
                 try
                 {
-                    TextReader tw = new StreamReader(fileName);
-                    XmlSerializer xs = new XmlSerializer(typeof(TerrainPropertiesList));
-                    _defaultProperties = LinkImages((TerrainPropertiesList)xs.Deserialize(tw));
-                    tw.Close();
+                    using (TextReader tw = new StreamReader(fileName))
+                    {
+                        XmlSerializer xs = new XmlSerializer(typeof(TerrainPropertiesList));
+                        _defaultProperties = LinkImages((TerrainPropertiesList)xs.Deserialize(tw));
+                        tw.Close();
+                    }
                 }
                 catch
                 {
@@ -270,15 +272,17 @@ namespace DrawingBoard
 
             ser.Serialize(textWriter, _defaultProperties);
             textWriter.Close();
+            _defaultProperties.TerrainObjects.Remove(p1);
         }
 
         public static void SaveTemplate(TerrainPropertiesList template, string templateName)
         {
             XmlSerializer ser = new XmlSerializer(typeof(TerrainPropertiesList));
-            TextWriter textWriter = new StreamWriter(Path.Combine(ApplicationPath, "templates" + Path.DirectorySeparatorChar + templateName + ".xml"));
-
-            ser.Serialize(textWriter, template);
-            textWriter.Close();
+            using (TextWriter textWriter = new StreamWriter(Path.Combine(ApplicationPath, "templates" + Path.DirectorySeparatorChar + templateName + ".xml")))
+            {
+                ser.Serialize(textWriter, template);
+                textWriter.Close();
+            }
         }
 
         /// <summary>
@@ -295,7 +299,7 @@ namespace DrawingBoard
                     {
                         if (Stream != null)
                         {
-                            BinaryFormatter binFormat = new BinaryFormatter();
+                            BinaryFormatter binFormat = new BinaryFormatter { Binder = new ShapeBinder() };
 
                             ArrayList arrayLoaded = (ArrayList)binFormat.Deserialize(Stream);
                             return arrayLoaded;
@@ -308,6 +312,31 @@ namespace DrawingBoard
                 MessageBox.Show("Exception:" + ex.ToString(), "Load error:");
             }
             return null;
+        }
+
+        /// <summary>
+        /// Lets an object file name only the types that shapes are made of: this program's own,
+        /// System.Drawing's, and the plain values, arrays and lists that hold them.
+        /// </summary>
+        private class ShapeBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, true);
+                if (!Allowed(type))
+                    throw new System.Runtime.Serialization.SerializationException("An object file cannot hold " + typeName);
+                return type;
+            }
+
+            private static bool Allowed(Type type)
+            {
+                if (type.IsArray)
+                    return Allowed(type.GetElementType());
+                if (type.IsGenericType)
+                    return type.GetGenericTypeDefinition() == typeof(List<>) && Allowed(type.GetGenericArguments()[0]);
+                return type.Assembly == typeof(Ele).Assembly || type.Assembly == typeof(Color).Assembly || type.IsPrimitive || type.IsEnum
+                    || type == typeof(string) || type == typeof(Guid) || type == typeof(ArrayList);
+            }
         }
 
         /// <summary>
@@ -333,9 +362,11 @@ namespace DrawingBoard
         {
             var tmpFeatures = shapes.getSelectedList();
             XmlSerializer s = GetXMLFeatureSerializer();
-            TextWriter w = new StreamWriter(fileName);
-            s.Serialize(w, shapes.getSelectedList());
-            w.Close();
+            using (TextWriter w = new StreamWriter(fileName))
+            {
+                s.Serialize(w, shapes.getSelectedList());
+                w.Close();
+            }
         }
         public static Shapes Load(string fileName)
         {
@@ -345,9 +376,12 @@ namespace DrawingBoard
                 if (fileName.EndsWith(".map"))
                 {
                     s = GetXMLSerializer();
-                    TextReader xrdr = new StreamReader(fileName);
-                    var obj = (Shapes)s.Deserialize(xrdr);
-                    xrdr.Close();
+                    Shapes obj;
+                    using (TextReader xrdr = new StreamReader(fileName))
+                    {
+                        obj = (Shapes)s.Deserialize(xrdr);
+                        xrdr.Close();
+                    }
                     if (obj.Images == null)
                     {
                         obj.Images = new ImageList();
@@ -378,10 +412,12 @@ namespace DrawingBoard
             try
             {
                 XmlSerializer s = GetXMLFeatureSerializer();
-                TextReader r = new StreamReader(fileName);
-                List<Ele> obj = (List<Ele>)s.Deserialize(r);
-                r.Close();
-                return obj;
+                using (TextReader r = new StreamReader(fileName))
+                {
+                    List<Ele> obj = (List<Ele>)s.Deserialize(r);
+                    r.Close();
+                    return obj;
+                }
             }
             catch
             {
@@ -444,6 +480,7 @@ namespace DrawingBoard
                                       typeof(BoxTesto),
                                       typeof(MilitarySymbol),
                                       typeof(Symbol),
+                                      typeof(PluginShape),
                                       typeof(ImageList),
                                       typeof(ImageItem)};
             return new XmlSerializer(baseType, extraTypeArray);

@@ -41,6 +41,7 @@ namespace DrawingBoard
                             PointF p7 = new PointF((float)((count4 + fRad4) * zoom), (float)((count3 - fRad5) * zoom));
                             Region region = new Region(new RectangleF(marginX * zoom, marginY * zoom, mapWidth * zoom, mapHeight * zoom));
                             g.Clip = region;
+                            region.Dispose();
                             g.DrawLine(pen, p1, p2);
                             g.DrawLine(pen, p1, p3);
                             g.DrawLine(pen, p1, p4);
@@ -49,6 +50,7 @@ namespace DrawingBoard
                             g.DrawLine(pen, p6, p7);
                             region = new Region(new RectangleF(0, 0, mapWidth * 2 * zoom, mapHeight * 2 * zoom));
                             g.Clip = region;
+                            region.Dispose();
                         }
                     }
                     break;
@@ -72,6 +74,7 @@ namespace DrawingBoard
                             PointF p7 = new PointF((float)((count3 - fRad5) * zoom), (float)((count4 + fRad4) * zoom));
                             Region region = new Region(new RectangleF(marginX * zoom, marginY * zoom, mapWidth * zoom, mapHeight * zoom));
                             g.Clip = region;
+                            region.Dispose();
                             g.DrawLine(pen, p1, p2);
                             g.DrawLine(pen, p1, p3);
                             g.DrawLine(pen, p1, p4);
@@ -80,6 +83,7 @@ namespace DrawingBoard
                             g.DrawLine(pen, p6, p7);
                             region = new Region(new RectangleF(0, 0, mapWidth * 2 * zoom, mapHeight * 2 * zoom));
                             g.Clip = region;
+                            region.Dispose();
                         }
                     }
                     break;

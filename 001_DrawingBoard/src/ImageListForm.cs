@@ -183,7 +183,7 @@ namespace DrawingBoard
         {
             get
             {
-                if (_selectedImage != null && lvImages.SelectedItems[0].Tag.ToString() == "TOOLBOX")
+                if (_selectedImage != null && lvImages.SelectedItems.Count > 0 && lvImages.SelectedItems[0].Tag.ToString() == "TOOLBOX")
                 {
                     _selectedImage = _selectedImage.Copy();
                     _selectedImage = General.Images.Add(_selectedImage);

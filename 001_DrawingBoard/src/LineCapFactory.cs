@@ -220,6 +220,7 @@ namespace DrawingBoard
                 p.CustomStartCap = customLineCap;
             else
                 p.CustomEndCap = customLineCap;
+            graphicsPath.Dispose();
         }
     }
 }

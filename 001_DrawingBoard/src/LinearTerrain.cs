@@ -340,6 +340,7 @@ namespace DrawingBoard
                             br = getBrush(dx, dy, zoom);
 
                         g.FillPath(br, outerPath);
+                        br.Dispose();
                     }
                     else                    
                     {
@@ -351,7 +352,7 @@ namespace DrawingBoard
 				if (ShowBorder)
 				{
                     int pass = 0;
-					_is3D = _pens[0].PenColor.Name == "Highlight";
+					_is3D = _pens.Count > 0 && _pens[0].PenColor.Name == "Highlight";
 					foreach (TerrainPen penType in _pens)
 					{
                         pass++;
@@ -430,6 +431,8 @@ namespace DrawingBoard
 						p2 = GetFadePenProperties(penType, penType.Width + 16, 70, zoom);
 						g.DrawPath(p2, outerPath);
 						p2 = GetFadePenProperties(penType, penType.Width + 14, 70, zoom);
+						g.DrawPath(p2, outerPath);
+						p2 = GetFadePenProperties(penType, penType.Width, 0, zoom);
                                 g.DrawPath(p2, outerPath);
                                 g.TranslateTransform(penType.OffsetX * -1, penType.OffsetY * -1);
 						}
@@ -491,6 +494,9 @@ namespace DrawingBoard
 			l.copyGradprop(this);
 			l.Closed = Closed;
 			l.Curved = Curved;
+			l.Tension = Tension;
+			l.Hatched = Hatched;
+			l.HatchStyle = HatchStyle;
 			l.FillImage = FillImage;
 			l._pens = new List<TerrainPen>();
 			foreach(TerrainPen pen in _pens)
@@ -562,7 +568,7 @@ namespace DrawingBoard
 			pen.DashStyle = penType.DashStyle;
 			if (penType.DashStyle == DashStyle.Custom)
 				pen.DashPattern = penType.DashPattern;
-			if (penType.IsCompoundPen) pen.CompoundArray = penType.CompoundPen;
+			if (penType.IsCompoundPen && penType.CompoundPen.Length > 0) pen.CompoundArray = penType.CompoundPen;
 			LineCapFactory.AddStartCap(pen, penType.StartCap);
 			LineCapFactory.AddEndCap(pen, penType.EndCap);
 			pen.DashCap = penType.DashCap;
@@ -581,6 +587,7 @@ namespace DrawingBoard
 					Bitmap bmp1;
                     bmp = new Bitmap(penImage);
                     bmp1 = new Bitmap(bmp, (int)(bmp.Width * zoom), (int)(bmp.Height*zoom));
+					bmp.Dispose();
 					return new TextureBrush(bmp1);
 				}
 
@@ -605,6 +612,7 @@ namespace DrawingBoard
 								0, 0, fromImage.Width, fromImage.Height, GraphicsUnit.Pixel, imgAtr);
 
 				g.Dispose();
+				imgAtr.Dispose();
 				TextureBrush tf = new TextureBrush(bm);
 				return tf;
 			}
@@ -676,6 +684,7 @@ namespace DrawingBoard
 			// Widen is not in Mono's libgdiplus: test the outline the pen would draw instead
 			bool hit = gp.IsOutlineVisible(x, y, p);
 			p.Dispose();
+			gp.Dispose();
 			return hit;
 		}
 	}

@@ -14,7 +14,7 @@ namespace DrawingBoard
         public MailMergeManager(string fileName)
         {
             lines = File.ReadAllLines(fileName);
-            if (lines.Length > 2)
+            if (lines.Length > 1)
             {
                 header = lines[0].Split(delimiter);
             }

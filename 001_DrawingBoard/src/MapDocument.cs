@@ -107,6 +107,7 @@ namespace DrawingBoard
                     case BackgroundImageStyle.Tile:
                         TextureBrush backgroundTextureBrush = new TextureBrush(_shapes.MapBackGroundImage.image);
                         g.FillRectangle(backgroundTextureBrush, (xMar + xOff) * printZoom, (yMar + yOff) * printZoom, _shapes.MapPixelWidth * printZoom, _shapes.MapPixelHeight * printZoom);
+                        backgroundTextureBrush.Dispose();
                         break;
                     default:
                         g.DrawImage(_shapes.MapBackGroundImage.image, (xMar + xOff) * printZoom, (yMar + yOff) * printZoom);
@@ -117,6 +118,8 @@ namespace DrawingBoard
 
             // The shapes receive the map origin in map units and apply the zoom themselves.
             _shapes.Draw(g, xMar + xOff, yMar + yOff, printZoom, mapArea, printArea, null);
+            mapArea.Dispose();
+            printArea.Dispose();
             // The grid cell size is turned from units into whole pixels, truncated, before the
             // zoom is applied.
             Grid.DrawGrid(g, (int)(_shapes.GridWidth * _shapes.PixelsPerUnit), (int)(_shapes.GridHeight * _shapes.PixelsPerUnit), (int)(_shapes.MapPixelWidth), (int)(_shapes.MapPixelHeight), _shapes.MapGridType, printZoom, xMar + xOff, yMar + yOff, _shapes.GetGridPen());

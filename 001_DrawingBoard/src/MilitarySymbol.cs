@@ -274,6 +274,7 @@ namespace DrawingBoard
             if (General.multiPassDraw > 1) return;
             Pen pen = new Pen(this.PenColor, this.scaledPenWidth(zoom));
 			pen.DashStyle = this.DashStyle;
+			if (this._textBrush != null) this._textBrush.Dispose();
 			this._textBrush = new SolidBrush(this.PenColor);
 			if (Selected)
 			{
@@ -296,6 +297,7 @@ namespace DrawingBoard
                 FillSymbol(g, myPath, dx, dy, zoom, MilitarySymbolFill.Full);
                 myPath.Transform(myMatrix);
                  g.FillPath(newBrush, myPath);
+				myPath.Dispose();
 				myPath = new GraphicsPath();
                 if (newBrush != null) newBrush.Dispose();
 			}
@@ -311,6 +313,7 @@ namespace DrawingBoard
 				FillSymbol(g, myPath, dx, dy, zoom, _fillLevel);
 				myPath.Transform(myMatrix);
                  g.FillPath(newBrush, myPath);
+				myPath.Dispose();
 				myPath = new GraphicsPath();
                 if (newBrush != null) newBrush.Dispose();
 
@@ -343,6 +346,10 @@ namespace DrawingBoard
 
             myPath.Dispose();
             pen.Dispose();
+            brush.Dispose();
+            filledPath.Dispose();
+            myMatrix.Dispose();
+            prevMatrix.Dispose();
         }
 		
 		private float DrawSymbol(Graphics g, GraphicsPath myPath, GraphicsPath filledPath, int dx, int dy, float zoom)
@@ -602,6 +609,7 @@ namespace DrawingBoard
                     g.FillEllipse(size, ((X1 + X) / 2 + dx - (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
 					unX = ((X1 + X)/2 + dx - (X1 - X)/10) * zoom;
 					unWidth = (X1 - X)/5 * zoom;
+					size.Dispose();
 					break;
 					
 				case MilitaryUnitSize.LargeSquad:
@@ -610,6 +618,7 @@ namespace DrawingBoard
 					g.FillEllipse(size, ((X1 + X) / 2 + dx + (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
 					unX = ((X1 + X)/2 + dx - (X1 - X)/5) * zoom;
 					unWidth = (X1 - X)/2.5f * zoom;
+					size.Dispose();
 					break;
 
 				case MilitaryUnitSize.Platoon:
@@ -619,6 +628,7 @@ namespace DrawingBoard
 					g.FillEllipse(size, ((X1 + X) / 2 + dx + (X1 - X) / 10) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
 					unX = ((X1 + X)/2 + dx - (X1 - X)/4) * zoom;
 					unWidth = (X1 - X)/2 * zoom;
+					size.Dispose();
 					break;
 					
 				case MilitaryUnitSize.Company:
@@ -723,6 +733,8 @@ namespace DrawingBoard
 			System.Drawing.Font drawFont;
             drawFont = new Font("ARIAL", _fontSize);
             g.DrawString("MG", drawFont, _textBrush, new RectangleF(X, Y, w, h), textFormat);
+            drawFont.Dispose();
+            textFormat.Dispose();
 		}
 		
 		private void DrawMG(Graphics g, GraphicsPath myPath, int dx, int dy, float zoom)
@@ -735,6 +747,8 @@ namespace DrawingBoard
 				System.Drawing.Font drawFont;
 				drawFont = new System.Drawing.Font("ARIAL", _fontSize);
                 g.DrawString("MG", drawFont, _textBrush, new RectangleF((X + dx)* zoom, (Y + dy) * zoom, (X1 - X) * zoom, (Y1 - Y) * zoom), textFormat);
+                drawFont.Dispose();
+                textFormat.Dispose();
 			}
 		}
 
@@ -748,6 +762,8 @@ namespace DrawingBoard
 				System.Drawing.Font drawFont;
 				drawFont = new System.Drawing.Font("ARIAL", _fontSize);
                 g.DrawString(_unitName, drawFont, _textBrush, new RectangleF((X - 2 * (X1 - X) + dx) * zoom, (Y + dy) * zoom, 2 * (X1 - X) * zoom, (Y1 - Y) * zoom), textFormat);
+                drawFont.Dispose();
+                textFormat.Dispose();
 			}
 		}
 		
@@ -761,6 +777,8 @@ namespace DrawingBoard
 				System.Drawing.Font drawFont;
 				drawFont = new System.Drawing.Font("ARIAL", _fontSize);
                 g.DrawString(_parentName, drawFont, _textBrush, new RectangleF(newX, (float) ((Y + dy) * zoom), 2 * (X1 - X) * zoom, (Y1 - Y) * zoom), textFormat);
+                drawFont.Dispose();
+                textFormat.Dispose();
 			}
 		}
 		
@@ -779,6 +797,8 @@ namespace DrawingBoard
 				System.Drawing.Font drawFont;
 				drawFont = new System.Drawing.Font("ARIAL", _fontSize);
                 g.DrawString(s, drawFont, _textBrush, new PointF(newX, (float)(Y + dy) * zoom));
+                drawFont.Dispose();
+                textFormat.Dispose();
 			}
 		}
 		
@@ -789,19 +809,19 @@ namespace DrawingBoard
 			switch (fillLevel)
 			{
 				case MilitarySymbolFill.Quarter:
-					myPath.AddRectangle(new System.Drawing.RectangleF(X + dx, Y + 3 * fillSizeY + dy, X1 - X, fillSizeY));
+					myPath.AddRectangle(new System.Drawing.RectangleF((X + dx) * zoom, (Y + 3 * fillSizeY + dy) * zoom, (X1 - X) * zoom, fillSizeY * zoom));
 					break;
 
 				case MilitarySymbolFill.Half:
-					myPath.AddRectangle(new System.Drawing.RectangleF(X + dx, Y + 2 * fillSizeY + dy, X1 - X, 2 * fillSizeY));
+					myPath.AddRectangle(new System.Drawing.RectangleF((X + dx) * zoom, (Y + 2 * fillSizeY + dy) * zoom, (X1 - X) * zoom, 2 * fillSizeY * zoom));
 					break;
 
 				case MilitarySymbolFill.ThreeQuarters:
-					myPath.AddRectangle(new System.Drawing.RectangleF(X + dx, Y + fillSizeY + dy, X1 - X, 3 * fillSizeY));
+					myPath.AddRectangle(new System.Drawing.RectangleF((X + dx) * zoom, (Y + fillSizeY + dy) * zoom, (X1 - X) * zoom, 3 * fillSizeY * zoom));
 					break;
 
 				case MilitarySymbolFill.Full:
-					myPath.AddRectangle(new System.Drawing.RectangleF(X + dx, Y + dy, X1 - X, Y1 - Y));
+					myPath.AddRectangle(new System.Drawing.RectangleF((X + dx) * zoom, (Y + dy) * zoom, (X1 - X) * zoom, (Y1 - Y) * zoom));
 					break;
 			}
 		}

@@ -144,6 +144,7 @@ namespace DrawingBoard
             // 31, dx 0 and zoom 2, the centre x is (10 + 10) × 2 = 40.
             matrix.RotateAt((float)Rotation, new PointF(((X + dx + (X1 - X) / 2) * zoom), ((Y + dy + (Y1 - Y) / 2) * zoom)));
             gp.Transform(matrix);
+            matrix.Dispose();
 
             // Filled shapes draw a border only when ShowBorder is set, while unfilled shapes
             // always draw the outline.

@@ -50,6 +50,7 @@ namespace DrawingBoard
             sym.sonoUnaLinea = this.sonoUnaLinea;
             sym.Rotation = this.Rotation;
             sym.ShowBorder = this.ShowBorder;
+            sym.singleX1 = this.singleX1;
             sym.Repeats = this.Repeats;
             sym.OnGrpXRes = this.OnGrpXRes;
             sym.OnGrpX1Res = this.OnGrpX1Res;
@@ -115,10 +116,10 @@ namespace DrawingBoard
             switch (_symbolProperties.units) {
                 case "PIXELS":
 
-                    return;
+                    break;
                 case "INCHES":
-                    symX = (symX * (_pixelsPerUnit / 12));
-                    symY = (symY * (_pixelsPerUnit / 12));
+                    symX = (symX * (_pixelsPerUnit / 12f));
+                    symY = (symY * (_pixelsPerUnit / 12f));
                     break;
                 case "RELATIVE":
                     X1 = x1;
@@ -164,7 +165,7 @@ namespace DrawingBoard
          if (General.multiPassDraw > 1) return;
 
          Matrix myMatrix = g.Transform;
-         if (this._symbolProperties.units == "RELATIVE") this.singleX1 = this.X1;
+         if (this._symbolProperties.units == "RELATIVE") this.singleX1 = this.X + (this.X1 - this.X) / Math.Max(_repeats, 1);
 
          // rotate graphics
          Matrix matrix = new Matrix();
@@ -281,8 +282,8 @@ namespace DrawingBoard
                      GetScaledPoints(points, dx + width, dy, zoom);
                      g.DrawLines(pen, points);
                   }
-                  pen.Dispose();
                }
+               pen.Dispose();
             }
             else if (primitive.primitiveType == PrimitiveType.Polygon)
             {
@@ -317,9 +318,12 @@ namespace DrawingBoard
          }
 
          g.Transform = myMatrix;
+         matrix.Dispose();
+         myMatrix.Dispose();
 
          Pen pen2 = new Pen(this.PenColor, scaledPenWidth(zoom));
          pen2.DashStyle = this.DashStyle;
+         pen2.Dispose();
       }
         private void DrawSymbol(Graphics g,System.Drawing.Drawing2D.GraphicsPath myPath,int dx,int dy,float zoom) { }
 
@@ -331,10 +335,10 @@ namespace DrawingBoard
 
                     break;
                 case "INCHES":
-                    scaleX1 = (scaleX1 * (this._pixelsPerUnit / 12));
-                    scaleX2 = (scaleX2 * (this._pixelsPerUnit / 12));
-                    scaleY1 = (scaleY1 * (this._pixelsPerUnit / 12));
-                    scaleY2 = (scaleY2 * (this._pixelsPerUnit / 12));
+                    scaleX1 = (scaleX1 * (this._pixelsPerUnit / 12f));
+                    scaleX2 = (scaleX2 * (this._pixelsPerUnit / 12f));
+                    scaleY1 = (scaleY1 * (this._pixelsPerUnit / 12f));
+                    scaleY2 = (scaleY2 * (this._pixelsPerUnit / 12f));
                     break;
                 case "RELATIVE":
                     scaleX1 = (scaleX1 * this.Width);
@@ -349,19 +353,23 @@ namespace DrawingBoard
             switch (this._symbolProperties.units)
             {
                 case "PIXELS":
-
+                    for (int count = 0; count < points.Length; count++)
+                    {
+                        points[count].X = (points[count].X + X + dx) * zoom;
+                        points[count].Y = (points[count].Y + Y + dy) * zoom;
+                    }
                     break;
                 case "INCHES":
                     for (int count = 0; count < points.Length; count++)
                     {
-                        points[count].X = ((points[count].X * (this._pixelsPerUnit / 12)) + X + dx) * zoom;
-                        points[count].Y = ((points[count].Y * (this._pixelsPerUnit / 12)) + Y + dy) * zoom;
+                        points[count].X = ((points[count].X * (this._pixelsPerUnit / 12f)) + X + dx) * zoom;
+                        points[count].Y = ((points[count].Y * (this._pixelsPerUnit / 12f)) + Y + dy) * zoom;
                     }
                     break;
                 case "RELATIVE":
                     for (int count = 0; count < points.Length; count++)
                     {
-                        points[count].X = ((points[count].X * this.Width) + this.X + dx) * zoom;
+                        points[count].X = ((points[count].X * (singleX1 - this.X)) + this.X + dx) * zoom;
                         points[count].Y = ((points[count].Y * this.Height) + this.Y + dy) * zoom;
                     }
                     break;
@@ -375,7 +383,7 @@ namespace DrawingBoard
 
                     return (value);
                 case "INCHES":
-                    return (value * (this._pixelsPerUnit / 12));
+                    return (value * (this._pixelsPerUnit / 12f));
             }
             return value;
         }

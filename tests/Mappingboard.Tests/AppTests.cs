@@ -34,6 +34,29 @@ namespace Mappingboard.Tests
             items.Items.Cast<ListViewItem>().First(i => i.Text == entry).Selected = true;
         }
 
+        /// <summary>
+        /// Runs an action, giving the answer to each message box that it shows; returns the
+        /// captions of those boxes.
+        /// </summary>
+        internal static string Answer(DialogResult answer, Action act)
+        {
+            string captions = "";
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (o, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+                    {
+                        captions += box.Text;
+                        box.DialogResult = answer;
+                    }
+                };
+                timer.Start();
+                act();
+            }
+            return captions;
+        }
+
         internal static void Drag(Control c, int x, int y, int x1, int y1)
         {
             Mouse(c, "OnMouseDown", x, y);

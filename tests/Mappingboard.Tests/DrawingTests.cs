@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using DrawingBoard;
 using Xunit;
 
@@ -10,7 +11,7 @@ namespace Mappingboard.Tests
         public void RoadPensLieOverEachOtherPassByPass()
         {
             Shapes s = Maps.New();
-            Maps.Feature(s, "Road", 100, 100, 500, 100);
+            LinearTerrain road = (LinearTerrain)Maps.Feature(s, "Road", 100, 100, 500, 100);
             Maps.Feature(s, "Road", 300, 20, 300, 180);
             Bitmap whole = Maps.Draw(s), passes = Maps.Draw(s, 1);
             Assert.True(Maps.Same(Color.Khaki, whole.GetPixel(200, 100)));
@@ -19,6 +20,14 @@ namespace Mappingboard.Tests
             Assert.True(Maps.Same(Color.DimGray, whole.GetPixel(305, 100)));
             Assert.True(Maps.Same(Color.Khaki, passes.GetPixel(305, 100)));
             Assert.True(Maps.Same(Color.DimGray, passes.GetPixel(200, 105)));
+            // a faded pen marked compound with no widths is drawn as a plain one
+            road.Pens[0].FadeEdges = PenFadeType.Narrow;
+            road.Pens[0].IsCompoundPen = true;
+            road.Pens[0].CompoundPen = new float[0];
+            Assert.True(Maps.Same(Color.DimGray, Maps.Draw(s).GetPixel(200, 105)));
+            // a road with no pens draws nothing
+            road.Pens.Clear();
+            Assert.True(Maps.Same(s.BackColor, Maps.Draw(s).GetPixel(200, 105)));
         }
 
         [Fact]
@@ -58,13 +67,30 @@ namespace Mappingboard.Tests
                 Assert.True(Maps.Same(Color.FromArgb(230, 200, 60), b.GetPixel(200, 200)));
                 Assert.True(Maps.Same(Color.FromArgb(150, 110, 30), b.GetPixel(200, 202)));
             }
+            // faded from the middle: whole at a zoom and turned in place, bordered where it lies
+            field.FadeEdges = AreaTerrain.FadeType.PathGradient;
+            Bitmap twice = Maps.Draw(s, 0, 2f);
+            Assert.True(Maps.Near(Color.FromArgb(230, 200, 60), twice.GetPixel(400, 400)));
+            Assert.True(Maps.Same(Color.SaddleBrown, twice.GetPixel(400, 200)));
+            Assert.True(Maps.Same(s.BackColor, twice.GetPixel(100, 100)));
+            field.Rotation = 90;
+            Assert.True(Maps.Near(Color.FromArgb(230, 200, 60), Maps.Draw(s).GetPixel(200, 200)));
         }
 
         [Fact]
         public void MarshIsHatchedInItsBorderColourOverItsFill()
         {
             Shapes s = Maps.New();
-            Maps.Feature(s, "Marsh", 100, 100, 300, 100, 300, 300, 100, 300);
+            Ele marsh = Maps.Feature(s, "Marsh", 100, 100, 300, 100, 300, 300, 100, 300);
+            // a copy, as an undo keeps, is hatched the same
+            AreaTerrain copy = (AreaTerrain)marsh.Copy();
+            Assert.Equal(new object[] { "Marsh", true, HatchStyle.DiagonalCross }, new object[] { copy.TerrainType, copy.Hatched, copy.HatchStyle });
+            LinearTerrain road = (LinearTerrain)Maps.Feature(s, "Road", 400, 100, 500, 100);
+            road.Hatched = true;
+            road.HatchStyle = HatchStyle.Cross;
+            LinearTerrain roadCopy = (LinearTerrain)road.Copy();
+            Assert.Equal(new object[] { true, HatchStyle.Cross }, new object[] { roadCopy.Hatched, roadCopy.HatchStyle });
+            s.Layers[0].list[0] = copy;
             foreach (Bitmap b in new[] { Maps.Draw(s), Maps.Draw(s, 1) })
             {
                 int olive = 0, green = 0;
@@ -90,6 +116,11 @@ namespace Mappingboard.Tests
                 Assert.True(Maps.Same(Color.Black, b.GetPixel(150, 160)));
                 Assert.True(Maps.Same(s.BackColor, b.GetPixel(250, 130)));
             }
+            // filled, at zoom 2 the fill lies in the frame
+            m.Filled = true;
+            m.FillColor = Color.Red;
+            Assert.True(Maps.Same(Color.Red, Maps.Draw(s, 0, 2f).GetPixel(380, 260)));
+            m.Filled = false;
             // a Squad's dot at zoom 0.5 is a tenth of the frame's width, 5 pixels from x 72.5
             m.UnitSize = MilitaryUnitSize.Squad;
             Bitmap half = Maps.Draw(s, 0, 0.5f);
@@ -114,6 +145,14 @@ namespace Mappingboard.Tests
                 Assert.True(Maps.Same(Color.SaddleBrown, b.GetPixel(190, 303)));
                 Assert.False(Maps.Same(Color.SaddleBrown, b.GetPixel(235, 310)));
             }
+            // at 100 pixels a foot a panel is 25 pixels
+            Assert.Equal(200, new Symbol(100, 300, 0, 0, fence, fence.units, 100).X1);
+            // in pixels the points are pixels from the corner
+            fence.units = "PIXELS";
+            Symbol pixels = new Symbol(100, 400, 0, 0, fence, fence.units, s.PixelsPerUnit) { Selected = false };
+            Assert.Equal(new[] { 112, 402 }, new[] { pixels.X1, pixels.Y1 });
+            s.Layers[0].list.Add(pixels);
+            Assert.True(Maps.Same(Color.SaddleBrown, Maps.Draw(s).GetPixel(101, 401)));
         }
 
         [Fact]
@@ -121,13 +160,21 @@ namespace Mappingboard.Tests
         {
             Shapes s = Maps.New();
             SymbolProperties tree = General.LoadSymbol("Tree");
-            s.Layers[0].list.Add(new Symbol(100, 100, 200, 160, tree, tree.units, s.PixelsPerUnit) { Selected = false });
+            Symbol sym = new Symbol(100, 100, 200, 160, tree, tree.units, s.PixelsPerUnit) { Selected = false };
+            s.Layers[0].list.Add(sym);
             foreach (Bitmap b in new[] { Maps.Draw(s), Maps.Draw(s, 1) })
             {
                 Assert.True(Maps.Same(Color.LimeGreen, b.GetPixel(150, 130)));
                 Assert.True(Maps.Same(Color.LimeGreen, b.GetPixel(195, 130)));
                 Assert.False(Maps.Same(Color.LimeGreen, b.GetPixel(205, 130)));
             }
+            // repeated three times, each tree fills a third of the row
+            sym.Repeats = 3;
+            Bitmap row = Maps.Draw(s);
+            sym.Repeats = 3;
+            Assert.Equal(400, sym.X1);
+            Assert.True(Maps.Same(Color.LimeGreen, row.GetPixel(350, 130)));
+            Assert.False(Maps.Same(Color.LimeGreen, row.GetPixel(450, 130)));
         }
 
         [Fact]

@@ -111,6 +111,15 @@ namespace Mappingboard.Tests
                 Shapes loaded = General.Load(file);
                 File.Delete(file);
                 Assert.True(Maps.Same(Color.DarkBlue, Maps.Draw(loaded).GetPixel(150, 180)));
+                // saved as a feature and placed again from the file
+                p.Selected = true;
+                string features = Path.GetTempFileName();
+                General.SaveFeature(form.canvas.s, features);
+                form.NewMap();
+                form.ChooseItem(new object[] { ItemType.None, "file:" + features });
+                File.Delete(features);
+                Assert.IsType<PluginShape>(form.canvas.s.Layers[0].list.Single()).Selected = false;
+                Assert.True(Maps.Same(Color.DarkBlue, Maps.Draw(form.canvas.s).GetPixel(150, 180)));
             }
         }
     }

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using DrawingBoard;
 using Xunit;
+using static Mappingboard.Tests.AppTests;
 
 namespace Mappingboard.Tests
 {
@@ -105,14 +106,62 @@ namespace Mappingboard.Tests
             Shapes s = Map();
             s.Layers[0].list.Add(new BoxTesto(400, 50, 700, 200) { Text = "[[unit]] [[strength]]", FontSize = 40, Selected = false });
             Export(s, "png", "1", 1, true);
-            string[] images = Enumerable.Range(0, 4).Select(i => "c:\\temp\\image" + i + ".jpg").ToArray();
+            string[] images = Enumerable.Range(0, 4).Select(i => "c:\\temp\\image" + i + ".png").ToArray();
             Assert.Equal(new[] { true, true, true, false }, images.Select(File.Exists));
             Bitmap[] pictures = images.Take(3).Select(f => new Bitmap(f)).ToArray();
             Func<Bitmap, int> ink = b => Enumerable.Range(400, 300).Sum(x => Enumerable.Range(50, 150).Count(y => b.GetPixel(x, y).GetBrightness() < 0.3));
             Assert.True(ink(pictures[0]) < ink(pictures[1]) && ink(pictures[1]) < ink(pictures[2]));
             Assert.False(General.IsMailMerge);
+            int alpha = ink(pictures[0]);
             foreach (Bitmap b in pictures) b.Dispose();
-            foreach (string f in images.Take(3).Concat(new[] { "c:\\mailmergetext.txt" })) File.Delete(f);
+            foreach (string f in images.Take(3)) File.Delete(f);
+            // a file of one record
+            File.WriteAllLines("c:\\mailmergetext.txt", new[] { "unit¬strength", "Delta¬40000" });
+            Assert.Equal("", Answer(DialogResult.OK, () => Export(s, "png", "1", 1, true)));
+            using (Bitmap b = new Bitmap(images[0]))
+                Assert.True(ink(b) > alpha);
+            File.Delete(images[0]);
+            File.Delete("c:\\mailmergetext.txt");
+        }
+
+        [Fact]
+        public void ViewPortIsExportedOverItsPartOfTheBackgroundImage()
+        {
+            Shapes s = Map();
+            Bitmap halves = new Bitmap(20, 10);
+            using (Graphics g = Graphics.FromImage(halves))
+            {
+                g.Clear(Color.Red);
+                g.FillRectangle(Brushes.Blue, 10, 0, 10, 10);
+            }
+            s.MapBackGroundImage = new ImageItem(halves, "halves", Guid.NewGuid());
+            s.BackgroundImageStyle = BackgroundImageStyle.Stretch;
+            s.Layers[0].list.Add(new ViewPort(300, 400, 400, 450) { Name = "South", Selected = false });
+            string file = Export(s, "png", "1", 2);
+            // the port's right part lies over the blue half, which starts at x 360
+            using (Bitmap b = new Bitmap(file))
+            {
+                Assert.True(Maps.Same(Color.Red, b.GetPixel(40, 25)));
+                Assert.True(Maps.Same(Color.Blue, b.GetPixel(80, 25)));
+            }
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void ExportAsksBeforeReplacingAFileWhoseNameWasTypedAfterTheDialog()
+        {
+            string file = Path.GetTempFileName();
+            using (ExportForm form = new ExportForm(Map(), Path.GetTempPath()))
+            {
+                form.Show();
+                // a name picked in the file dialog, then another typed over it
+                typeof(ExportForm).GetField("_fileDialogUsed", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, true);
+                Field<TextBox>(form, "uxFileName").Text = file;
+                MethodInfo export = typeof(ExportForm).GetMethod("uxExport_Click", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.Equal("Export", Answer(DialogResult.No, () => export.Invoke(form, new object[] { null, null })));
+            }
+            Assert.Equal(0, new FileInfo(file).Length);
+            File.Delete(file);
         }
 
         [Fact]

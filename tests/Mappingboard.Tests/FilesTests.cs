@@ -84,7 +84,11 @@ namespace Mappingboard.Tests
             using (MainForm form = Open())
             using (ImageListForm images = new ImageListForm())
             {
+                // a template image, which the list does not select when it opens
+                ImageItem wheatImage = General.DefaultProperties.GetTerrainProperties("Field").FillImageItem;
+                images.SelectedImage = wheatImage;
                 images.Show();
+                Assert.Same(wheatImage, images.SelectedImage);
                 ListView list = (ListView)typeof(ImageListForm).GetField("lvImages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(images);
                 ListViewItem wheat = list.Items.Cast<ListViewItem>().Single(i => i.Text == "Wheat");
                 typeof(ImageListForm).GetMethod("lvImages_AfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance)
@@ -108,6 +112,15 @@ namespace Mappingboard.Tests
                 Choose(form, "River");
                 reset.Invoke(form, new object[] { true });
                 Assert.True(road.Curved);
+                // Reset To Default takes the feature's own entry, and the chosen entry stays current
+                Place(form, "Marsh", 100, 200, 200, 200, 200, 300);
+                AreaTerrain marsh = (AreaTerrain)form.canvas.s.Layers[0].list.Last();
+                marsh.Hatched = false;
+                road.Selected = false;
+                Choose(form, "Wood");
+                reset.Invoke(form, new object[] { false });
+                Assert.True(marsh.Hatched);
+                Assert.Equal("Wood", General.DefaultProperties.CurrentTerrain.Name);
             }
         }
 
@@ -130,6 +143,11 @@ namespace Mappingboard.Tests
                 Assert.Equal(new[] { "LinearTerrain", "AreaTerrain", "LinearTerrain", "AreaTerrain" }, placed.Select(e => e.GetType().Name));
                 Assert.True(((AreaTerrain)placed[3]).Hatched);
                 Assert.Equal(ItemType.None, form.canvas.CurrentItemType);
+                // an object file holding what no shape is made of is refused
+                using (Stream s = File.Create(objects))
+                    new BinaryFormatter().Serialize(s, new ArrayList { new Version(1, 2) });
+                Assert.Equal("Load error:", Answer(DialogResult.OK, () => form.ChooseItem(new object[] { ItemType.Linear, "file:" + objects })));
+                Assert.Equal(4, placed.Count);
                 File.Delete(features);
                 File.Delete(objects);
             }

@@ -299,6 +299,8 @@ namespace Mappingboard
                 if (current) ((AreaTerrain)feature).ToCurrentDefault();
                 else ((AreaTerrain)feature).ToDefault(((AreaTerrain)feature).TerrainType);
             }
+            // ToDefault's lookup makes the feature's entry current: the chosen entry stays current
+            General.DefaultProperties.CurrentTerrain = entry;
             canvas.Selected();
         }
 
