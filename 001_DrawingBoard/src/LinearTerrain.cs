@@ -519,6 +519,7 @@ namespace DrawingBoard
 				{
 					brush = getPenBrush(General.MapBackGround, penType.Transparency, zoom);
 					pen = new Pen(brush, penType.Width * zoom);
+					brush.Dispose();
 				}
 			}
 			else if (penType.PenImage != null)
@@ -526,6 +527,7 @@ namespace DrawingBoard
 				brush = getPenBrush(penType.PenImage.image, penType.Transparency, zoom);
 
 				pen = new Pen(brush, penType.Width * zoom);
+				brush.Dispose();
 			}
 			else
 			{
@@ -550,6 +552,7 @@ namespace DrawingBoard
 				Brush br = getPenBrush(penType.PenImage.image, transparency, zoom);
 
 				pen = new Pen(br, width * zoom);
+				br.Dispose();
 			}
 			else
 			{
