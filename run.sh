@@ -16,7 +16,7 @@ lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -E -v cups-pdf:/ -P /usr/share/p
 lpadmin -d PDF
 dotnet build stubs/SamplePlugin -c Release -nologo -v q
 dotnet build tests/Mappingboard.Tests -c Release -nologo -v q
-bin=002_DrawingBoard/src/Mappingboard/bin/Release/net48
+bin=src/Mappingboard/bin/Release/net48
 case "$1" in
     test)
         cd tests/Mappingboard.Tests/bin/Release/net48
