@@ -19,7 +19,7 @@ namespace DrawingBoard
             this.label2 = new System.Windows.Forms.Label();
             this.uxImageFormat = new System.Windows.Forms.ComboBox();
             this.uxFileName = new System.Windows.Forms.TextBox();
-            this.button1 = new System.Windows.Forms.Button();
+            this.uxBrowse = new System.Windows.Forms.Button();
             this.label3 = new System.Windows.Forms.Label();
             this.uxZoom = new System.Windows.Forms.TextBox();
             this.uxZoomLabel = new System.Windows.Forms.Label();
@@ -71,15 +71,15 @@ namespace DrawingBoard
             this.uxFileName.Text = "map1.png";
             this.uxFileName.TextChanged += new System.EventHandler(this.uxFileName_TextChanged);
             // 
-            // button1
+            // uxBrowse
             // 
-            this.button1.Location = new System.Drawing.Point(420, 52);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(75, 23);
-            this.button1.TabIndex = 4;
-            this.button1.Text = "Browse";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.uxBrowse.Location = new System.Drawing.Point(420, 52);
+            this.uxBrowse.Name = "uxBrowse";
+            this.uxBrowse.Size = new System.Drawing.Size(75, 23);
+            this.uxBrowse.TabIndex = 4;
+            this.uxBrowse.Text = "Browse";
+            this.uxBrowse.UseVisualStyleBackColor = true;
+            this.uxBrowse.Click += new System.EventHandler(this.uxBrowse_Click);
             // 
             // label3
             // 
@@ -219,7 +219,7 @@ namespace DrawingBoard
             this.Controls.Add(this.uxZoomLabel);
             this.Controls.Add(this.uxZoom);
             this.Controls.Add(this.label3);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.uxBrowse);
             this.Controls.Add(this.uxFileName);
             this.Controls.Add(this.uxImageFormat);
             this.Controls.Add(this.label2);
@@ -241,7 +241,7 @@ namespace DrawingBoard
         private System.Windows.Forms.Label label2;
         private System.Windows.Forms.ComboBox uxImageFormat;
         private System.Windows.Forms.TextBox uxFileName;
-        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button uxBrowse;
         private System.Windows.Forms.Label label3;
         private System.Windows.Forms.TextBox uxZoom;
         private System.Windows.Forms.Label uxZoomLabel;

@@ -245,7 +245,7 @@ namespace DrawingBoard
                 Region extraRegion = new Region(new RectangleF(0, 0, (_shapes.MapPixelWidth + _shapes.MarginLeft + _shapes.MarginRight) * zoom,
                                                                      (_shapes.MapPixelHeight + _shapes.MarginTop + _shapes.MarginBottom) * zoom));
 
-                _shapes.Draw(g, offsetX - 0, offsetY - 0, zoom, region, extraRegion, bitmap);
+                _shapes.Draw(g, offsetX, offsetY, zoom, region, extraRegion, bitmap);
                 General.multiPassDraw = 0;
 
                 if (uxDrawGrid.Checked)
@@ -254,7 +254,7 @@ namespace DrawingBoard
                 g.Clip = region;
 
                 Grid.DrawGrid(g, _shapes.GridWidth * _shapes.PixelsPerUnit, _shapes.GridHeight * _shapes.PixelsPerUnit, 
-                    (int)(_shapes.MapPixelWidth * zoom), (int)(_shapes.MapPixelHeight * zoom), _shapes.MapGridType, zoom, (int)((offsetX / zoom)), (int)((offsetY / zoom)), _shapes.GetGridPen());
+                    (int)(_shapes.MapPixelWidth * zoom), (int)(_shapes.MapPixelHeight * zoom), _shapes.MapGridType, zoom, (int)(offsetX / zoom), (int)(offsetY / zoom), _shapes.GetGridPen());
 
                 if (!fileName.Contains(":"))
                     fileName = Path.Combine(General.ApplicationPath, fileName);
@@ -335,7 +335,7 @@ namespace DrawingBoard
                 //set rotation if we are exporting a viewport with a rotation value
                 if (drawViewPort)
                 {
-                    rotationApplied = this.SetVeiwPortRotation(g, zoom);
+                    rotationApplied = this.SetViewPortRotation(g, zoom);
                 }
                 //Clear
                 g.Clear(Color.White);
@@ -539,7 +539,7 @@ namespace DrawingBoard
             this._shapes.ExportSettings.FileExtension = uxImageFormat.SelectedIndex;
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void uxBrowse_Click(object sender, EventArgs e)
         {
             SaveFileDialog dialog = new SaveFileDialog();
             dialog.InitialDirectory = this._initialFolder;
@@ -568,14 +568,12 @@ namespace DrawingBoard
 
         private void uxQuality_KeyPress(object sender, KeyPressEventArgs e)
         {
-            int test = 0;
-            e.Handled = (!int.TryParse(e.KeyChar.ToString(), out test) && e.KeyChar != (char)8);
+            e.Handled = (!int.TryParse(e.KeyChar.ToString(), out _) && e.KeyChar != (char)Keys.Back);
         }
 
         private void uxZoom_KeyPress(object sender, KeyPressEventArgs e)
         {
-            int test = 0;
-            e.Handled = (!int.TryParse(e.KeyChar.ToString(), out test) && e.KeyChar != (char)8 && e.KeyChar != '.');
+            e.Handled = (!int.TryParse(e.KeyChar.ToString(), out _) && e.KeyChar != (char)Keys.Back && e.KeyChar != '.');
         }
 
         private void GetViewPorts()
@@ -619,7 +617,7 @@ namespace DrawingBoard
             _shapes.ExportSettings.ExportViewPort = port;
         }
 
-        private bool SetVeiwPortRotation(Graphics g, float zoom)
+        private bool SetViewPortRotation(Graphics g, float zoom)
         {
             ViewPort port = (ViewPort)(uxViewPort.SelectedItem);
             if (port.Rotation != 0)

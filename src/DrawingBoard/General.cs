@@ -29,12 +29,7 @@ namespace DrawingBoard
         {
             get
             {
-                int result = Convert.ToInt32(GetAsyncKeyState(Keys.ShiftKey).ToString());
-
-                if (result < 0)
-                    return true;
-                else
-                    return false;
+                return GetAsyncKeyState(Keys.ShiftKey) < 0;
             }
         }
 
@@ -42,12 +37,7 @@ namespace DrawingBoard
         {
             get
             {
-                int result = Convert.ToInt32(GetAsyncKeyState(Keys.ControlKey).ToString());
-
-                if (result < 0)
-                    return true;
-                else
-                    return false;
+                return GetAsyncKeyState(Keys.ControlKey) < 0;
             }
         }
 
@@ -108,7 +98,7 @@ namespace DrawingBoard
         }
 
         /// <summary>
-        /// Sets a selected TerrainPorperites as the default one
+        /// Sets a selected TerrainProperties as the default one
         /// </summary>
         /// <param name="tp"></param>
         /// <param name="newDefault"></param>
@@ -295,14 +285,13 @@ namespace DrawingBoard
             {
                 if (fileName.Contains(".sobj"))
                 {
-                    using (Stream Stream = File.OpenRead(fileName))
+                    using (Stream stream = File.OpenRead(fileName))
                     {
-                        if (Stream != null)
+                        if (stream != null)
                         {
                             BinaryFormatter binFormat = new BinaryFormatter { Binder = new ShapeBinder() };
 
-                            ArrayList arrayLoaded = (ArrayList)binFormat.Deserialize(Stream);
-                            return arrayLoaded;
+                            return (ArrayList)binFormat.Deserialize(stream);
                         }
                     }
                 }               
@@ -360,7 +349,6 @@ namespace DrawingBoard
         /// <param name="fileName"></param>
         public static void SaveFeature(Shapes shapes, string fileName)
         {
-            var tmpFeatures = shapes.getSelectedList();
             XmlSerializer s = GetXMLFeatureSerializer();
             using (TextWriter w = new StreamWriter(fileName))
             {
@@ -516,29 +504,29 @@ namespace DrawingBoard
         public static string MergeText(string raw)
         {
             raw = raw.Replace("\\n", Environment.NewLine);
-            for (int i = 0; i < mmm.header.Length; i++)
+            for (int i = 0; i < mailMerge.header.Length; i++)
             {
-                string key = mmm.header[i];
-                string value = mmm.line[i];
+                string key = mailMerge.header[i];
+                string value = mailMerge.line[i];
                 raw = raw.Replace("[[" + key + "]]", value);
             }
             return raw;
         }
-        private static MailMergeManager mmm;
+        private static MailMergeManager mailMerge;
         public static bool IsMailMerge;
         public static void StartMailMerge(string fileName)
         {
-            mmm = new MailMergeManager(fileName);
+            mailMerge = new MailMergeManager(fileName);
             IsMailMerge = true;
         }
 
         public static bool MailMergeLine()
         {
-            return mmm.NextLine();
+            return mailMerge.NextLine();
         }
         public static void EndMailMerge()
         {
-            mmm = null;
+            mailMerge = null;
             IsMailMerge = false;
         }
     }
