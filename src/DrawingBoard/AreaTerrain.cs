@@ -381,19 +381,17 @@ namespace DrawingBoard {
 				imageAtt.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
 				
 				// Create extradt image
-				var img = penImage;
-				int width = (int)(img.Width * zoom);
-				int height = (int)(img.Height * zoom);
+				int width = (int)(penImage.Width * zoom);
+				int height = (int)(penImage.Height * zoom);
 				
 				Bitmap bmp0 = new Bitmap(width,height);
 				Graphics g = Graphics.FromImage(bmp0);
 				
 				
-				g.DrawImage(img, new Rectangle(0, 0, width,height ),0, 0, img.Width, img.Height, GraphicsUnit.Pixel, imageAtt);
+				g.DrawImage(penImage, new Rectangle(0, 0, width,height ),0, 0, penImage.Width, penImage.Height, GraphicsUnit.Pixel, imageAtt);
 				g.Dispose();
 				imageAtt.Dispose();
-				var tb=new TextureBrush(bmp0);
-				return tb;
+				return new TextureBrush(bmp0);
 			}
 			
 		}
@@ -483,10 +481,8 @@ namespace DrawingBoard {
 					ct.Y = pth.CenterPoint.Y  + _FadeOffsetY;
 					pth.CenterPoint = ct;
 				}
-				System.Drawing.Color[] Scolors;
-				Scolors = new System.Drawing.Color[] { GetTransparency(FillColor, 0) };
 				pth.FocusScales = new PointF(_FadeLevelX, _FadeLevelY);
-				pth.SurroundColors = Scolors;
+				pth.SurroundColors = new System.Drawing.Color[] { GetTransparency(FillColor, 0) };
 				br = pth;
 			}
 			return br;
@@ -565,8 +561,7 @@ namespace DrawingBoard {
 				g.DrawImage(img, new Rectangle(0, 0, width,height),0, 0, img.Width, img.Height, GraphicsUnit.Pixel, imageAtt);
 				g.Dispose();
 				imageAtt.Dispose();
-				var tb=new TextureBrush(bmp0);
-				return tb;
+				return new TextureBrush(bmp0);
 			}
 		}
 
@@ -599,7 +594,7 @@ namespace DrawingBoard {
 		}
 
 		public  void ToDefault(string terrainType) {
-			TerrainProperties pt = General.DefaultProperties.GetTerrainProperties(terrainType);
+			General.DefaultProperties.GetTerrainProperties(terrainType);
 			GetDefaultProperties(General.DefaultProperties.CurrentTerrain);
 		}
         public  void ToCurrentDefault()

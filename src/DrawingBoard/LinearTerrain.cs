@@ -531,7 +531,7 @@ namespace DrawingBoard
 			}
 			else
 			{
-				pen = new Pen(GetTransparency(penType.PenColor, 256 - (int)((float)penType.Transparency * 2.55)), penType.Width * zoom);
+				pen = new Pen(GetTransparency(penType.PenColor, 256 - (int)(penType.Transparency * 2.55)), penType.Width * zoom);
 
 			}
 			pen.DashStyle = penType.DashStyle;
@@ -565,7 +565,7 @@ namespace DrawingBoard
 				{
 					c = penType.PenColor;
 				}
-				transparency = 256 - (int)((float)transparency * 2.55);
+				transparency = 256 - (int)(transparency * 2.55);
 				pen = new Pen(GetTransparency(c, transparency), width * zoom);
 			}
 			pen.DashStyle = penType.DashStyle;
@@ -586,10 +586,8 @@ namespace DrawingBoard
 					return new TextureBrush(penImage);
 				else
 				{
-					Bitmap bmp;
-					Bitmap bmp1;
-                    bmp = new Bitmap(penImage);
-                    bmp1 = new Bitmap(bmp, (int)(bmp.Width * zoom), (int)(bmp.Height*zoom));
+                    Bitmap bmp = new Bitmap(penImage);
+                    Bitmap bmp1 = new Bitmap(bmp, (int)(bmp.Width * zoom), (int)(bmp.Height*zoom));
 					bmp.Dispose();
 					return new TextureBrush(bmp1);
 				}
@@ -597,27 +595,22 @@ namespace DrawingBoard
             }
             else
             {
-                float[][] ptsArray ={new float[]{1, 0, 0, 0, 0}, new float[]{0, 1, 0, 0, 0}, new float[]{0, 0, 1, 
+                float[][] matrixItems ={new float[]{1, 0, 0, 0, 0}, new float[]{0, 1, 0, 0, 0}, new float[]{0, 0, 1, 
 					0, 0 }, new float[] {0, 0, 0, (100f - transparency) / 100f, 0}, new float[]{0, 0, 0, 0, 1}};
-                float[][] Arr = ptsArray;
-                System.Drawing.Imaging.ColorMatrix colorMatrix = new System.Drawing.Imaging.ColorMatrix(Arr);
+                System.Drawing.Imaging.ColorMatrix colorMatrix = new System.Drawing.Imaging.ColorMatrix(matrixItems);
                 System.Drawing.Imaging.ImageAttributes imgAtr = new System.Drawing.Imaging.ImageAttributes();
                 imgAtr.SetColorMatrix(colorMatrix, System.Drawing.Imaging.ColorMatrixFlag.Default, System.Drawing.Imaging.ColorAdjustType.Bitmap);
-				Image fromImage;
-
-				fromImage = penImage;
-				int width = (int)(fromImage.Width * zoom);
-				int height = (int)(fromImage.Height * zoom);
+				int width = (int)(penImage.Width * zoom);
+				int height = (int)(penImage.Height * zoom);
 				Bitmap bm = new Bitmap(width, height);
 				Graphics g = Graphics.FromImage(bm);
 
-				g.DrawImage(fromImage, new Rectangle(0, 0, width, height), 
-								0, 0, fromImage.Width, fromImage.Height, GraphicsUnit.Pixel, imgAtr);
+				g.DrawImage(penImage, new Rectangle(0, 0, width, height), 
+								0, 0, penImage.Width, penImage.Height, GraphicsUnit.Pixel, imgAtr);
 
 				g.Dispose();
 				imgAtr.Dispose();
-				TextureBrush tf = new TextureBrush(bm);
-				return tf;
+				return new TextureBrush(bm);
 			}
 		}
 
