@@ -17,28 +17,35 @@ namespace DrawingBoard
             {
                 case GridType.Square:
                     g.DrawRectangle(pen, g.ClipBounds.X, g.ClipBounds.Y, g.ClipBounds.Width - 1, g.ClipBounds.Height - 1);
-                    int count = mapWidth / gridWidth;
-                    for (int count2 = 1; count2 <= count; count2++)
-                    {                        g.DrawLine(pen, (float)((marginX + (count2 * gridWidth)) * zoom), marginY * zoom, (float)((marginX + (count2 * gridWidth)) * zoom), (float)((marginY + (mapHeight)) * zoom));                    }                    count = mapHeight / gridHeight;                    for (int count2 = 1; count2 <= count; count2++)
-                    {                        g.DrawLine(pen, marginX * zoom, (float)((marginY + (count2 * gridHeight)) * zoom), (float)((marginX + (mapWidth)) * zoom), (float)((marginY + (count2 * gridHeight)) * zoom));                    }                    break;
-                case GridType.HexColumns:
-                    double fRad = gridHeight / (Math.Sqrt(3.0) * 2.0);
-                    double fRad2 = fRad * 2.0;
-                    double fRad3 = fRad * 3.0;
-                    double fRad4 = fRad * 5.0;
-                    double fRad5 = (fRad2 * Math.Sqrt(3.0) / 2.0);
-                    g.DrawRectangle(pen, (float)(marginX * zoom), (float)(marginY * zoom), (float)(mapWidth * zoom), (float)(mapHeight * zoom));
-                    for (double count3 = marginY; count3 < mapHeight + marginY + 200; count3 += fRad5 * 2.0)
+                    int lineCount = mapWidth / gridWidth;
+                    for (int line = 1; line <= lineCount; line++)
                     {
-                        for (double count4 = fRad2 / 2.0 + marginX; count4 < mapWidth + marginX + 200; count4 += fRad2 * 3.0)
+                        g.DrawLine(pen, (marginX + line * gridWidth) * zoom, marginY * zoom, (marginX + line * gridWidth) * zoom, (marginY + mapHeight) * zoom);
+                    }
+                    lineCount = mapHeight / gridHeight;
+                    for (int line = 1; line <= lineCount; line++)
+                    {
+                        g.DrawLine(pen, marginX * zoom, (marginY + line * gridHeight) * zoom, (marginX + mapWidth) * zoom, (marginY + line * gridHeight) * zoom);
+                    }
+                    break;
+                case GridType.HexColumns:
+                    double halfSide = gridHeight / (Math.Sqrt(3.0) * 2.0);
+                    double side = halfSide * 2.0;
+                    double threeHalfSides = halfSide * 3.0;
+                    double fiveHalfSides = halfSide * 5.0;
+                    double halfHeight = (side * Math.Sqrt(3.0) / 2.0);
+                    g.DrawRectangle(pen, marginX * zoom, marginY * zoom, mapWidth * zoom, mapHeight * zoom);
+                    for (double y = marginY; y < mapHeight + marginY + 200; y += halfHeight * 2.0)
+                    {
+                        for (double x = side / 2.0 + marginX; x < mapWidth + marginX + 200; x += side * 3.0)
                         {
-                            PointF p1 = new PointF((float)((count4) * zoom), (float)((count3) * zoom));
-                            PointF p2 = new PointF((float)((count4 + fRad2) * zoom), (float)((count3) * zoom));
-                            PointF p3 = new PointF((float)((count4 - fRad) * zoom), (float)((count3 + fRad5) * zoom));
-                            PointF p4 = new PointF((float)((count4 - fRad) * zoom), (float)((count3 - fRad5) * zoom));
-                            PointF p5 = new PointF((float)((count4 + fRad3) * zoom), (float)((count3 + fRad5) * zoom));
-                            PointF p6 = new PointF((float)((count4 + fRad3) * zoom), (float)((count3 - fRad5) * zoom));
-                            PointF p7 = new PointF((float)((count4 + fRad4) * zoom), (float)((count3 - fRad5) * zoom));
+                            PointF p1 = new PointF((float)(x * zoom), (float)(y * zoom));
+                            PointF p2 = new PointF((float)((x + side) * zoom), (float)(y * zoom));
+                            PointF p3 = new PointF((float)((x - halfSide) * zoom), (float)((y + halfHeight) * zoom));
+                            PointF p4 = new PointF((float)((x - halfSide) * zoom), (float)((y - halfHeight) * zoom));
+                            PointF p5 = new PointF((float)((x + threeHalfSides) * zoom), (float)((y + halfHeight) * zoom));
+                            PointF p6 = new PointF((float)((x + threeHalfSides) * zoom), (float)((y - halfHeight) * zoom));
+                            PointF p7 = new PointF((float)((x + fiveHalfSides) * zoom), (float)((y - halfHeight) * zoom));
                             Region region = new Region(new RectangleF(marginX * zoom, marginY * zoom, mapWidth * zoom, mapHeight * zoom));
                             g.Clip = region;
                             region.Dispose();
@@ -55,23 +62,23 @@ namespace DrawingBoard
                     }
                     break;
                 case GridType.HexRows:
-                    fRad = gridWidth/ (Math.Sqrt(3.0) * 2.0);
-                    fRad2 = fRad * 2.0;
-                    fRad3 = fRad * 3.0;
-                    fRad4 = fRad * 5.0;
-                    fRad5 = (fRad2 * Math.Sqrt(3.0) / 2.0);
-                    g.DrawRectangle(pen, (float)(marginX * zoom), (float)(marginY * zoom), (float)(mapWidth * zoom), (float)(mapHeight * zoom));
-                    for (double count3 = marginX; count3 < mapWidth + marginX + 200; count3 += fRad5 * 2.0)
+                    halfSide = gridWidth/ (Math.Sqrt(3.0) * 2.0);
+                    side = halfSide * 2.0;
+                    threeHalfSides = halfSide * 3.0;
+                    fiveHalfSides = halfSide * 5.0;
+                    halfHeight = (side * Math.Sqrt(3.0) / 2.0);
+                    g.DrawRectangle(pen, marginX * zoom, marginY * zoom, mapWidth * zoom, mapHeight * zoom);
+                    for (double x = marginX; x < mapWidth + marginX + 200; x += halfHeight * 2.0)
                     {
-                        for (double count4 = fRad2 / 2.0 + marginY; count4 < mapHeight + marginY + 200; count4 += fRad2 * 3.0)
+                        for (double y = side / 2.0 + marginY; y < mapHeight + marginY + 200; y += side * 3.0)
                         {
-                            PointF p1 = new PointF((float)((count3) * zoom), (float)((count4) * zoom));
-                            PointF p2 = new PointF((float)((count3) * zoom), (float)((count4 + fRad2) * zoom));
-                            PointF p3 = new PointF((float)((count3 + fRad5) * zoom), (float)((count4 -fRad) * zoom));
-                            PointF p4 = new PointF((float)((count3 - fRad5) * zoom), (float)((count4 - fRad) * zoom));
-                            PointF p5 = new PointF((float)((count3 + fRad5) * zoom), (float)((count4 + fRad3) * zoom));
-                            PointF p6 = new PointF((float)((count3 - fRad5) * zoom), (float)((count4 + fRad3) * zoom));
-                            PointF p7 = new PointF((float)((count3 - fRad5) * zoom), (float)((count4 + fRad4) * zoom));
+                            PointF p1 = new PointF((float)(x * zoom), (float)(y * zoom));
+                            PointF p2 = new PointF((float)(x * zoom), (float)((y + side) * zoom));
+                            PointF p3 = new PointF((float)((x + halfHeight) * zoom), (float)((y -halfSide) * zoom));
+                            PointF p4 = new PointF((float)((x - halfHeight) * zoom), (float)((y - halfSide) * zoom));
+                            PointF p5 = new PointF((float)((x + halfHeight) * zoom), (float)((y + threeHalfSides) * zoom));
+                            PointF p6 = new PointF((float)((x - halfHeight) * zoom), (float)((y + threeHalfSides) * zoom));
+                            PointF p7 = new PointF((float)((x - halfHeight) * zoom), (float)((y + fiveHalfSides) * zoom));
                             Region region = new Region(new RectangleF(marginX * zoom, marginY * zoom, mapWidth * zoom, mapHeight * zoom));
                             g.Clip = region;
                             region.Dispose();
