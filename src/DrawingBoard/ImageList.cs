@@ -30,19 +30,19 @@ namespace DrawingBoard
         {
             bool bNew = true;
             // check if image already exists 
-            foreach (KeyValuePair<Guid,ImageItem> pair2 in _images)
+            foreach (KeyValuePair<Guid,ImageItem> pair in _images)
             {
-                if (pair2.Key == item.Id)
+                if (pair.Key == item.Id)
                 {
                     return (item);
                 }
-                Bitmap image1 = pair2.Value.image;
+                Bitmap image1 = pair.Value.image;
                 Bitmap image2 = item.image;
                 if (doImagesMatch(ref image1, ref image2))
                 {
                     // image exists so reuse
                     bNew = false;
-                    item = pair2.Value;
+                    item = pair.Value;
                     break;
                 }
             }
@@ -76,11 +76,8 @@ namespace DrawingBoard
             try
             {
                 ImageConverter ic = new ImageConverter();
-                Byte[] bmpBytes1 = new Byte[1];
-                Byte[] bmpBytes2 = new Byte[1];
-
-                bmpBytes1 = (Byte[])ic.ConvertTo(bmp1, bmpBytes2.GetType());
-                bmpBytes2 = (Byte[])ic.ConvertTo(bmp2, bmpBytes1.GetType());
+                Byte[] bmpBytes1 = (Byte[])ic.ConvertTo(bmp1, typeof(Byte[]));
+                Byte[] bmpBytes2 = (Byte[])ic.ConvertTo(bmp2, typeof(Byte[]));
 
                 System.Security.Cryptography.SHA256Managed sha = new System.Security.Cryptography.SHA256Managed();
 

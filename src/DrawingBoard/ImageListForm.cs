@@ -31,9 +31,8 @@ namespace DrawingBoard
         {
             Dictionary<Guid, ImageItem> images = General.Images._images;
 
-            foreach (KeyValuePair<Guid, ImageItem> image in images)
+            foreach (KeyValuePair<Guid, ImageItem> objImage in images)
             {
-                KeyValuePair<Guid, ImageItem> objImage = image;
                 uxImages.Images.Add(objImage.Key.ToString(), objImage.Value.image);
                 ListViewItem objListViewItem =
                     lvImages.Items.Add(objImage.Key.ToString(), objImage.Value.Name, objImage.Key.ToString());
@@ -45,9 +44,8 @@ namespace DrawingBoard
 
             images = General.DefaultProperties.Images._images;
 
-            foreach (KeyValuePair<Guid, ImageItem> image in images)
+            foreach (KeyValuePair<Guid, ImageItem> objImage in images)
             {
-                KeyValuePair<Guid, ImageItem> objImage = image;
 
                 if (!uxImages.Images.ContainsKey(objImage.Value.Id.ToString()))
                 {

@@ -9,7 +9,7 @@ namespace DrawingBoard
         public string[] header;
         string[] lines;
         int lineNumber = 0;
-        char delimiter = ('¬');
+        char delimiter = '¬';
 
         public MailMergeManager(string fileName)
         {

@@ -17,10 +17,9 @@ namespace DrawingBoard
         {
             Assembly assembly = Assembly.LoadFrom(fileName);
 
-            IPlugin ob = (IPlugin)Activator.CreateInstance(assembly.GetType(objectName));
-            ob.Initialize();
-            assembly = null;
-            return ob;
+            IPlugin plugin = (IPlugin)Activator.CreateInstance(assembly.GetType(objectName));
+            plugin.Initialize();
+            return plugin;
         }
     }
 }
