@@ -498,7 +498,7 @@ namespace RichTextBoxPrintCtrl
             rectToPrint.Top = (int)(y * conversionY);
             rectToPrint.Bottom = (int)(y1 * conversionY);
             rectToPrint.Left = (int)(x * conversion);
-            rectToPrint.Right = (int)(decimal)(x1 * conversion);
+            rectToPrint.Right = (int)(x1 * conversion);
 
             RECT rectPage;
             rectPage.Top = (int)(y * conversionY);

@@ -40,33 +40,33 @@ namespace DrawingBoard
 
 		public override Ele Copy()
 		{
-			MilitarySymbol newLine = new MilitarySymbol(this.X, this.Y, this.X1, this.Y1);
-			newLine.PenColor = this.PenColor;
-			newLine.PenWidth = this.PenWidth;
-			newLine.FillColor = this.FillColor;
-			newLine.Filled = this.Filled;
-			newLine.DashStyle = this.DashStyle;
-			newLine.Transparency = this.Transparency;
-			newLine.sonoUnaLinea = this.sonoUnaLinea;	
-			newLine.Rotation = this.Rotation;
-			newLine.ShowBorder = this.ShowBorder;
-			newLine.Strength = this.Strength;
-			newLine.UnitName = this.UnitName;
-			newLine.UnitSize = this.UnitSize;
-			newLine.SymbolType = this.SymbolType;
-			newLine.SubType = this.SubType;
-			newLine.UnitCount = this.UnitCount;
-			newLine.FillLevel = this.FillLevel;
-			newLine.SecondFillColor = this.SecondFillColor;
-			newLine.ParentName = this.ParentName;
-			newLine.IsHeadQuarters = this.IsHeadQuarters;
-			newLine.FontSize = this.FontSize;
-			newLine.OnGrpXRes = this.OnGrpXRes;
-			newLine.OnGrpX1Res = this.OnGrpX1Res;
-			newLine.OnGrpYRes = this.OnGrpYRes;
-			newLine.OnGrpY1Res = this.OnGrpY1Res;
-			newLine.copyGradprop(this);
-			return newLine;
+			MilitarySymbol newSymbol = new MilitarySymbol(this.X, this.Y, this.X1, this.Y1);
+			newSymbol.PenColor = this.PenColor;
+			newSymbol.PenWidth = this.PenWidth;
+			newSymbol.FillColor = this.FillColor;
+			newSymbol.Filled = this.Filled;
+			newSymbol.DashStyle = this.DashStyle;
+			newSymbol.Transparency = this.Transparency;
+			newSymbol.sonoUnaLinea = this.sonoUnaLinea;	
+			newSymbol.Rotation = this.Rotation;
+			newSymbol.ShowBorder = this.ShowBorder;
+			newSymbol.Strength = this.Strength;
+			newSymbol.UnitName = this.UnitName;
+			newSymbol.UnitSize = this.UnitSize;
+			newSymbol.SymbolType = this.SymbolType;
+			newSymbol.SubType = this.SubType;
+			newSymbol.UnitCount = this.UnitCount;
+			newSymbol.FillLevel = this.FillLevel;
+			newSymbol.SecondFillColor = this.SecondFillColor;
+			newSymbol.ParentName = this.ParentName;
+			newSymbol.IsHeadQuarters = this.IsHeadQuarters;
+			newSymbol.FontSize = this.FontSize;
+			newSymbol.OnGrpXRes = this.OnGrpXRes;
+			newSymbol.OnGrpX1Res = this.OnGrpX1Res;
+			newSymbol.OnGrpYRes = this.OnGrpYRes;
+			newSymbol.OnGrpY1Res = this.OnGrpY1Res;
+			newSymbol.copyGradprop(this);
+			return newSymbol;
 		}
 		
 		public override void  CopyFrom(Ele ele)
@@ -288,7 +288,7 @@ namespace DrawingBoard
 			System.Drawing.Drawing2D.GraphicsPath myPath = new System.Drawing.Drawing2D.GraphicsPath();
 			System.Drawing.Drawing2D.GraphicsPath filledPath = new System.Drawing.Drawing2D.GraphicsPath();
 	 		System.Drawing.Drawing2D.Matrix myMatrix = new System.Drawing.Drawing2D.Matrix();
-            myMatrix.RotateAt(Convert.ToSingle(this.Rotation), new System.Drawing.PointF(((this.X + dx + ((this.X1 - this.X) / 2)) * zoom),((this.Y + dy + ((this.Y1 - this.Y) / 2)) * zoom)));
+            myMatrix.RotateAt(this.Rotation, new System.Drawing.PointF(((this.X + dx + ((this.X1 - this.X) / 2)) * zoom),((this.Y + dy + ((this.Y1 - this.Y) / 2)) * zoom)));
 
 			if (this.Filled)
 			{
@@ -321,9 +321,7 @@ namespace DrawingBoard
 				this.FillColor = originalColParam;
 			}
 
-			float newX;
-
-			newX = DrawSymbol(g, myPath, filledPath, dx, dy, zoom);
+			float newX = DrawSymbol(g, myPath, filledPath, dx, dy, zoom);
 		
 			
 			//riporto il path alla stessa posizione dell rettangolo adattandolo alla rotazione
@@ -354,7 +352,6 @@ namespace DrawingBoard
 		
 		private float DrawSymbol(Graphics g, GraphicsPath myPath, GraphicsPath filledPath, int dx, int dy, float zoom)
 		{
-			Brush textBrush;
 			
 			float sizeX = this.Width * zoom;
 			float sizeY = this.Height * zoom;
@@ -391,9 +388,7 @@ namespace DrawingBoard
 					myPath.AddLine(finalX, initY, initX, finalY);
 					break;
 				case MilitarySymbolType.Cavalry:
-					textBrush = new SolidBrush(this.PenColor);
 					filledPath.AddPolygon(new System.Drawing.PointF[]{new System.Drawing.PointF(initX, finalY), new System.Drawing.PointF(finalX, initY), new System.Drawing.PointF(finalX, finalY)});
-					textBrush.Dispose();
 					break;
 				case MilitarySymbolType.Armour:
 					DrawArmour(myPath, dx, dy, zoom);
@@ -416,15 +411,11 @@ namespace DrawingBoard
                     myPath.AddLine(cornerX, initY + 9 * sizeY / 10, initX + 3 * sizeX / 4, initY + sizeY / 3 + sizeY / 10);
 					break;
 				case MilitarySymbolType.Artillery:
-					textBrush = new SolidBrush(this.PenColor);
 					filledPath.AddEllipse(cornerX - (sizeX/10), cornerY - (sizeX/10), sizeX/5, sizeX/5); //filledPath has to be filled because I'm going to transform it after this switch
-					textBrush.Dispose();
 					break;
 				case MilitarySymbolType.ArmouredArtillery:
-					textBrush = new SolidBrush(this.PenColor);
 					filledPath.AddEllipse(cornerX - (sizeX/10), cornerY - (sizeX/10), sizeX/5, sizeX/5); //filledPath has to be filled because I'm going to transform it after this switch
 					DrawArmour(myPath, dx, dy, zoom);
-					textBrush.Dispose();
 					break;
 				case MilitarySymbolType.Engineer:
                     myPath.AddLine(initX + sizeX / 5, initY + 2 * sizeY / 3, initX + sizeX / 5, initY + sizeY / 3);
@@ -443,7 +434,6 @@ namespace DrawingBoard
 					myPath.AddLine(cornerX, cornerY - (sizeY/10), finalX, finalY);
 					break;
 				case MilitarySymbolType.Mortar:
-					textBrush = new SolidBrush(this.PenColor);
 					filledPath.AddEllipse(cornerX - (sizeX/10), finalY - (sizeX/4), sizeX/5, sizeX/5);//filledPath has to be filled because I'm going to transform it after this switch
 					myPath.StartFigure();
 					myPath.AddLine(cornerX, finalY - sizeX/5, cornerX, initY + sizeY/5);
@@ -451,7 +441,6 @@ namespace DrawingBoard
 					myPath.AddLines(new System.Drawing.PointF[]{new System.Drawing.PointF(cornerX - sizeY/5, initY + 2 * sizeY/5), 
 						new System.Drawing.PointF(cornerX, initY + sizeY/5), 
 						new System.Drawing.PointF(cornerX + sizeY/5, initY + 2*sizeY/5)});
-					textBrush.Dispose();
 					break;
 				case MilitarySymbolType.Rocket:
 					filledPath.AddEllipse(cornerX - (sizeX/10), finalY - (sizeX/4), sizeX/5, sizeX/5);//filledPath has to be filled because I'm going to transform it after this switch
@@ -591,44 +580,42 @@ namespace DrawingBoard
 
 
 
-			float res = DrawUnitStack(g, myPath, initX, initY, finalX, finalY, sizeY);
-
-			return res;
+			return DrawUnitStack(g, myPath, initX, initY, finalX, finalY, sizeY);
 		}
 		
 		private void DrawUnitSize(System.Drawing.Graphics g, GraphicsPath myPath, int dx, int dy, float zoom)
 		{
-            System.Drawing.Brush size;
+            System.Drawing.Brush dotBrush;
 			float unX = 0;
 			float unWidth = 0;
 
 			switch (_unitSize)
 			{
 				case MilitaryUnitSize.Squad:
-					size = new SolidBrush(Color.Black);
-                    g.FillEllipse(size, ((X1 + X) / 2 + dx - (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
+					dotBrush = new SolidBrush(Color.Black);
+                    g.FillEllipse(dotBrush, ((X1 + X) / 2 + dx - (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
 					unX = ((X1 + X)/2 + dx - (X1 - X)/10) * zoom;
 					unWidth = (X1 - X)/5 * zoom;
-					size.Dispose();
+					dotBrush.Dispose();
 					break;
 					
 				case MilitaryUnitSize.LargeSquad:
-					size = new SolidBrush(Color.Black);
-					g.FillEllipse(size, ((X1 + X) / 2 + dx - 3 * (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
-					g.FillEllipse(size, ((X1 + X) / 2 + dx + (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
+					dotBrush = new SolidBrush(Color.Black);
+					g.FillEllipse(dotBrush, ((X1 + X) / 2 + dx - 3 * (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
+					g.FillEllipse(dotBrush, ((X1 + X) / 2 + dx + (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
 					unX = ((X1 + X)/2 + dx - (X1 - X)/5) * zoom;
 					unWidth = (X1 - X)/2.5f * zoom;
-					size.Dispose();
+					dotBrush.Dispose();
 					break;
 
 				case MilitaryUnitSize.Platoon:
-					size = new SolidBrush(Color.Black);
-					g.FillEllipse(size, ((X1 + X) / 2 + dx - (X1 - X) / 5) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
-					g.FillEllipse(size, ((X1 + X) / 2 + dx - (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
-					g.FillEllipse(size, ((X1 + X) / 2 + dx + (X1 - X) / 10) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
+					dotBrush = new SolidBrush(Color.Black);
+					g.FillEllipse(dotBrush, ((X1 + X) / 2 + dx - (X1 - X) / 5) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
+					g.FillEllipse(dotBrush, ((X1 + X) / 2 + dx - (X1 - X) / 20) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
+					g.FillEllipse(dotBrush, ((X1 + X) / 2 + dx + (X1 - X) / 10) * zoom, (Y - (X1 - X) / 8 + dy) * zoom, (X1 - X) / 10 * zoom, (X1 - X) / 10 * zoom);
 					unX = ((X1 + X)/2 + dx - (X1 - X)/4) * zoom;
 					unWidth = (X1 - X)/2 * zoom;
-					size.Dispose();
+					dotBrush.Dispose();
 					break;
 					
 				case MilitaryUnitSize.Company:
@@ -730,8 +717,7 @@ namespace DrawingBoard
 			StringFormat textFormat = new System.Drawing.StringFormat();
 			textFormat.Alignment = StringAlignment.Center;
 			textFormat.LineAlignment = System.Drawing.StringAlignment.Far;
-			System.Drawing.Font drawFont;
-            drawFont = new Font("ARIAL", _fontSize);
+			System.Drawing.Font drawFont = new Font("ARIAL", _fontSize);
             g.DrawString("MG", drawFont, _textBrush, new RectangleF(X, Y, w, h), textFormat);
             drawFont.Dispose();
             textFormat.Dispose();
@@ -744,8 +730,7 @@ namespace DrawingBoard
 				StringFormat textFormat = new System.Drawing.StringFormat();
 				textFormat.Alignment = StringAlignment.Center;
 				textFormat.LineAlignment = System.Drawing.StringAlignment.Far;
-				System.Drawing.Font drawFont;
-				drawFont = new System.Drawing.Font("ARIAL", _fontSize);
+				System.Drawing.Font drawFont = new System.Drawing.Font("ARIAL", _fontSize);
                 g.DrawString("MG", drawFont, _textBrush, new RectangleF((X + dx)* zoom, (Y + dy) * zoom, (X1 - X) * zoom, (Y1 - Y) * zoom), textFormat);
                 drawFont.Dispose();
                 textFormat.Dispose();
@@ -759,8 +744,7 @@ namespace DrawingBoard
 				StringFormat textFormat = new System.Drawing.StringFormat();
 				textFormat.Alignment = StringAlignment.Far;
 				textFormat.LineAlignment = System.Drawing.StringAlignment.Far;
-				System.Drawing.Font drawFont;
-				drawFont = new System.Drawing.Font("ARIAL", _fontSize);
+				System.Drawing.Font drawFont = new System.Drawing.Font("ARIAL", _fontSize);
                 g.DrawString(_unitName, drawFont, _textBrush, new RectangleF((X - 2 * (X1 - X) + dx) * zoom, (Y + dy) * zoom, 2 * (X1 - X) * zoom, (Y1 - Y) * zoom), textFormat);
                 drawFont.Dispose();
                 textFormat.Dispose();
@@ -774,9 +758,8 @@ namespace DrawingBoard
 				StringFormat textFormat = new System.Drawing.StringFormat();
 				textFormat.Alignment = StringAlignment.Near;
 				textFormat.LineAlignment = System.Drawing.StringAlignment.Far;
-				System.Drawing.Font drawFont;
-				drawFont = new System.Drawing.Font("ARIAL", _fontSize);
-                g.DrawString(_parentName, drawFont, _textBrush, new RectangleF(newX, (float) ((Y + dy) * zoom), 2 * (X1 - X) * zoom, (Y1 - Y) * zoom), textFormat);
+				System.Drawing.Font drawFont = new System.Drawing.Font("ARIAL", _fontSize);
+                g.DrawString(_parentName, drawFont, _textBrush, new RectangleF(newX, (Y + dy) * zoom, 2 * (X1 - X) * zoom, (Y1 - Y) * zoom), textFormat);
                 drawFont.Dispose();
                 textFormat.Dispose();
 			}
@@ -793,12 +776,9 @@ namespace DrawingBoard
 				else
 					s = "(-)";
 				
-				StringFormat textFormat = new System.Drawing.StringFormat();
-				System.Drawing.Font drawFont;
-				drawFont = new System.Drawing.Font("ARIAL", _fontSize);
-                g.DrawString(s, drawFont, _textBrush, new PointF(newX, (float)(Y + dy) * zoom));
+				System.Drawing.Font drawFont = new System.Drawing.Font("ARIAL", _fontSize);
+                g.DrawString(s, drawFont, _textBrush, new PointF(newX, (Y + dy) * zoom));
                 drawFont.Dispose();
-                textFormat.Dispose();
 			}
 		}
 		
@@ -842,8 +822,7 @@ namespace DrawingBoard
 				for (int i = 1; i < _unitCount; i++) 
 				{
 					myPath.StartFigure();
-					System.Drawing.PointF[] punti;
-					punti = new System.Drawing.PointF[]{
+					System.Drawing.PointF[] punti = new System.Drawing.PointF[]{
 						new System.Drawing.PointF(tempX1, tempY + offsetY), 
 						new System.Drawing.PointF(tempX1 + offsetX, tempY + offsetY), 
 						new System.Drawing.PointF(tempX1 + offsetX, tempY1 + offsetY),

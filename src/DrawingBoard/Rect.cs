@@ -142,7 +142,7 @@ namespace DrawingBoard
             Matrix matrix = new Matrix();
             // Rotates about the centre, where the half size uses integer division: with X 10, X1
             // 31, dx 0 and zoom 2, the centre x is (10 + 10) × 2 = 40.
-            matrix.RotateAt((float)Rotation, new PointF(((X + dx + (X1 - X) / 2) * zoom), ((Y + dy + (Y1 - Y) / 2) * zoom)));
+            matrix.RotateAt(Rotation, new PointF(((X + dx + (X1 - X) / 2) * zoom), ((Y + dy + (Y1 - Y) / 2) * zoom)));
             gp.Transform(matrix);
             matrix.Dispose();
 

@@ -71,7 +71,7 @@ namespace DrawingBoard
         }
         public override void AddGp(System.Drawing.Drawing2D.GraphicsPath gp, int dx, int dy, float zoom)
         {
-            gp.AddRectangle(new RectangleF((float)((X + dx) * zoom), (float)((Y + dy) * zoom), (float)((X1 - X) * zoom), (float)((Y1 - Y) * zoom)));
+            gp.AddRectangle(new RectangleF((X + dx) * zoom, (Y + dy) * zoom, (X1 - X) * zoom, (Y1 - Y) * zoom));
         }
         [System.ComponentModel.Description("Rotation angle")]
         public int Rotation
@@ -170,8 +170,8 @@ namespace DrawingBoard
          // rotate graphics
          Matrix matrix = new Matrix();
          //https://msdn.microsoft.com/da-dk/library/system.drawing.drawing2d.matrix.rotateat.aspx
-         matrix.RotateAt((float)this.Rotation, new PointF((float)((X + dx + ((X1 - X) / 2)) * zoom),
-                                                          (float)((Y + dy + ((Y1 - Y) / 2)) * zoom)));
+         matrix.RotateAt(this.Rotation, new PointF((X + dx + ((X1 - X) / 2)) * zoom,
+                                                   (Y + dy + ((Y1 - Y) / 2)) * zoom));
          g.Transform = matrix;
 
          foreach (Primitive primitive in this._symbolProperties.Primitives)
@@ -320,10 +320,6 @@ namespace DrawingBoard
          g.Transform = myMatrix;
          matrix.Dispose();
          myMatrix.Dispose();
-
-         Pen pen2 = new Pen(this.PenColor, scaledPenWidth(zoom));
-         pen2.DashStyle = this.DashStyle;
-         pen2.Dispose();
       }
         private void DrawSymbol(Graphics g,System.Drawing.Drawing2D.GraphicsPath myPath,int dx,int dy,float zoom) { }
 
