@@ -353,7 +353,7 @@ namespace DrawingBoard
         /// </summary>
         private static int Side(int v, int other, int from, int from1, int to, int to1, OnGroupResize how)
         {
-            Func<double, double> scale = p => to + (p - from) * (double)(to1 - to) / Math.Max(1, from1 - from);
+            Func<double, double> scale = p => to + (p - from) * (to1 - to) / Math.Max(1, from1 - from);
             switch (how)
             {
                 case OnGroupResize.Resize:
